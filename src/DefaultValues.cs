@@ -491,7 +491,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// Arguments are passed in width, height, type order; this must match the HNR_BOXDATA
+        /// Arguments are passed in height, width, space order; this must match the HNR_BOXDATA
         /// constructor's parameter order.
         /// </summary>
         public HNR_BOXDATA HNRBoxData
@@ -499,8 +499,8 @@ namespace OmniPageCSDK.CAPI
             get
             {
                 return new HNR_BOXDATA(
-                                Settings.GetIntegerDefault(Settings.handles[(int)index.IRV_HNR_BOXWIDTH]),
                                 Settings.GetIntegerDefault(Settings.handles[(int)index.IRV_HNR_BOXHEIGHT]),
+                                Settings.GetIntegerDefault(Settings.handles[(int)index.IRV_HNR_BOXWIDTH]),
                                 Settings.GetIntegerDefault(Settings.handles[(int)index.IRV_HNR_BOXTYPE])
                     );
             }

@@ -4,7 +4,7 @@ using System.Security;
 
 namespace OmniPageCSDK.CAPI
 {
-    using static OmniPageCSDK.ArgTypes;
+    using OmniPageCSDK.ArgTypes;
     using BOOL = System.Boolean;
     using BYTE = System.Byte;
     using CHAR = System.SByte;

@@ -87,8 +87,6 @@ namespace OmniPageCSDK.CAPI
 
         internal static ConcurrentDictionary<int, ArgTypes.PROGMON_CB.CallBackDelegate> progressMonitors = new ConcurrentDictionary<int, ArgTypes.PROGMON_CB.CallBackDelegate>();
 
-        private static _IOSTREAM_CB g_StreamAPI = null;
-
         /// <summary>
         /// Pack = 2 must match the native structure layout; the field order is the native
         /// function-pointer order.
@@ -212,7 +210,7 @@ namespace OmniPageCSDK.CAPI
         {
             // The array has a fixed 41 entries for the native call to fill.
             pBarEna = new BAR_ENA[41];
-            return _kRecSetBarTypes(sid, pBarEna);
+            return _kRecGetAutoBarTypes(sid, pBarEna);
         }
 
         public static RECERR kRecGetAllScanners(out string[] pScanners)

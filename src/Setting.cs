@@ -84,7 +84,7 @@ namespace OmniPageCSDK.CAPI
             {
                 bool value;
                 RECERR errorCode = RecAPI.kRecSettingHasSetting(_handle, out value);
-                if (errorCode != RECERR.RecOk)
+                if (errorCode != RECERR.OK)
                 {
                     throw new SettingException(errorCode);
                 }

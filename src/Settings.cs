@@ -3148,7 +3148,7 @@ namespace OmniPageCSDK.CAPI
 		{
 			if (setting.SettingType != ArgTypes.STSTYPES.STS_ARRAY_DOUBLE)
 			{
-				throw new SettingTypeException(setting.SettingType.ToString(), typeof(double).ToString());
+				throw new SettingTypeException(setting.SettingType.ToString(), typeof(double[]).ToString());
 			}
 			ArgTypes.RECERR ret = RecAPI.kRecSettingSetDoubleArray(SID, setting.Handle, value);
 			if (ret != ArgTypes.RECERR.OK)
