@@ -121,10 +121,11 @@ void deletePage(Page* p)
         delete p;
 }
 
+// Freeing leaves the thread's last error as it is: the error getters free their strings.
 RECAPI RECERR_T kRecFree(void* p)
 {
     free(p);
-    return ok();
+    return RECERR::REC_OK;
 }
 
 RECAPI RECERR_T kRecGetLastErrorExW(int32_t* ext, char16_t** text, char16_t** xml)

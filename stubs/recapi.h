@@ -397,6 +397,22 @@ std::vector<int32_t> stsGetIntArray(int32_t sid, const char* name);
 bool stsSetInt(int32_t sid, const char* name, int32_t value);
 bool stsSetString(int32_t sid, const char* name, const std::string& value);
 bool stsSetIntArray(int32_t sid, const char* name, const std::vector<int32_t>& value);
+// Engine start and stop (stubs/settings.cpp): the first start builds the settings tree; a stop
+// resets collection 0 to its defaults.
+void stsStart();
+void stsStop();
+
+// Entry points the stand-in's parts call one another through (engine.cpp, settings.cpp).
+RECAPI RECERR_T kRecInit(const char* companyName, const char* productName);
+RECAPI RECERR_T kRecQuit();
+RECAPI RECERR_T kRecGetStringSettingW(int32_t sid, const char16_t* setting, char16_t** pValue);
+RECAPI RECERR_T kRecSettingGetHandle(void* root_of_query, const char* symb_name, void** ret_handle, BOOL32* has_setting);
+RECAPI RECERR_T kRecSettingGetInt(int32_t sid, void* sett, int32_t* value);
+RECAPI RECERR_T kRecSettingSetInt(int32_t sid, void* sett, int32_t value);
+RECAPI RECERR_T kRecSettingSetToDefault(int32_t sid, void* sett, BOOL32 whole_subtree);
+RECAPI RECERR_T kRecSettingSave(int32_t sid, void* sett, const char* filename, BOOL32 save_all, BOOL32 append);
+RECAPI RECERR_T kRecSettingLoad(int32_t sid, const char* filename);
+RECAPI RECERR_T kRecFree(void* p);
 
 // Image files (stubs/image.cpp): uncompressed BMP (one page) and TIFF (several pages).
 // The file reads and writes go through the IO-stream handler when one is set.
