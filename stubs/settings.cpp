@@ -134,15 +134,37 @@ namespace
             subtree(c, out);
     }
 
+    // The nodes a call on sett reaches: the setting alone, or the node's whole subtree.
+    RECERR_T reached(void* sett, BOOL32 whole_subtree, std::vector<Node*>& nodes)
+    {
+        Node* n = nodeOf(sett);
+        if (!n)
+            return setErr(RECERR::API_PARAMETER_ERR, "not a setting handle");
+        if (!whole_subtree && !n->has)
+            return setErr(RECERR::STSMN_NOSETTING_ERR, ("no setting at node: " + n->name).c_str());
+        if (whole_subtree)
+            subtree(n, nodes);
+        else
+            nodes.push_back(n);
+        return 0;
+    }
+
     const Value& valueIn(const Collection& c, Node* n)
     {
         auto it = c.find(n);
         return it != c.end() ? it->second : n->def;
     }
 
+    // An enum (or enum array) element reads as its id; a set's elements are flags.
+    const std::vector<std::pair<std::string, int32_t>>& idsOf(const Node* n)
+    {
+        static const std::vector<std::pair<std::string, int32_t>> none;
+        return n->type == STSTYPES::STS_ENUM || n->type == STSTYPES::STS_ARRAY_ENUM ? n->enums : none;
+    }
+
     std::string elemText(const Node* n, int32_t v)
     {
-        for (const auto& e : n->enums)
+        for (const auto& e : idsOf(n))
             if (e.second == v)
                 return e.first;
         return std::to_string(v);
@@ -189,7 +211,7 @@ namespace
                 continue;
             }
             bool named = false;
-            for (const auto& el : n->enums)
+            for (const auto& el : idsOf(n))
                 if (el.first == e)
                     v.i.push_back(el.second), named = true;
             if (!named)
@@ -303,8 +325,22 @@ namespace
         return 0;
     }
 
-    RECERR_T writable(Node* n)
+    // The value of a setting in sid, or its default for sid < 0.
+    RECERR_T read(int32_t sid, void* h, Kind kind, Value& v)
     {
+        Node* n;
+        Collection* c = nullptr;
+        if (RECERR_T rc = lookup(sid, h, kind, n, c))
+            return rc;
+        v = c ? valueIn(*c, n) : n->def;
+        return 0;
+    }
+
+    // A setting to write in sid: lookup, and no read-only one.
+    RECERR_T write(int32_t sid, void* h, Kind kind, Node*& n, Collection*& c)
+    {
+        if (RECERR_T rc = lookup(sid, h, kind, n, c))
+            return rc;
         if (n->flags & STSFLAGS::STSF_READONLY)
             return setErr(RECERR::STSMN_PARAMETER_ERR, ("read-only setting: " + n->name).c_str());
         return 0;
@@ -315,11 +351,9 @@ namespace
     RECERR_T getAt(int32_t sid, void* h, Kind kind, int32_t index, T* value)
     {
         std::lock_guard<std::mutex> g(lock);
-        Node* n;
-        Collection* c = nullptr;
-        if (RECERR_T rc = lookup(sid, h, kind, n, c))
+        Value v;
+        if (RECERR_T rc = read(sid, h, kind, v))
             return rc;
-        Value v = c ? valueIn(*c, n) : n->def;
         const std::vector<T>& items = itemsOf(v, T());
         if (index < 0 || index >= (int32_t)items.size())
             return setErr(RECERR::API_INDEX_ERR, "array index out of range");
@@ -335,9 +369,7 @@ namespace
         std::lock_guard<std::mutex> g(lock);
         Node* n;
         Collection* c;
-        if (RECERR_T rc = lookup(sid, h, kind, n, c))
-            return rc;
-        if (RECERR_T rc = writable(n))
+        if (RECERR_T rc = write(sid, h, kind, n, c))
             return rc;
         if (index < 0 || index >= sizeOf(n))
             return setErr(RECERR::API_INDEX_ERR, "array index out of range");
@@ -352,13 +384,11 @@ namespace
     RECERR_T getArray(int32_t sid, void* h, Kind kind, T** out, std::vector<T>& ret)
     {
         std::lock_guard<std::mutex> g(lock);
-        Node* n;
-        Collection* c = nullptr;
-        if (RECERR_T rc = lookup(sid, h, kind, n, c))
+        Value v;
+        if (RECERR_T rc = read(sid, h, kind, v))
             return rc;
         if (!out)
             return setErr(RECERR::API_PARAMETER_ERR, "no place for the value");
-        Value v = c ? valueIn(*c, n) : n->def;
         ret = itemsOf(v, T());
         ret.reserve(1);
         *out = ret.data();
@@ -371,9 +401,7 @@ namespace
         std::lock_guard<std::mutex> g(lock);
         Node* n;
         Collection* c;
-        if (RECERR_T rc = lookup(sid, h, kind, n, c))
-            return rc;
-        if (RECERR_T rc = writable(n))
+        if (RECERR_T rc = write(sid, h, kind, n, c))
             return rc;
         if (!value)
             return setErr(RECERR::API_PARAMETER_ERR, "no value");
@@ -387,13 +415,11 @@ namespace
     RECERR_T getString(int32_t sid, void* h, const char** out8, const char16_t** out16)
     {
         std::lock_guard<std::mutex> g(lock);
-        Node* n;
-        Collection* c = nullptr;
-        if (RECERR_T rc = lookup(sid, h, K_STRING, n, c))
+        Value v;
+        if (RECERR_T rc = read(sid, h, K_STRING, v))
             return rc;
         if (!out8 && !out16)
             return setErr(RECERR::API_PARAMETER_ERR, "no place for the value");
-        const Value& v = c ? valueIn(*c, n) : n->def;
         if (out8)
             retStr = v.s, *out8 = retStr.c_str();
         else
@@ -406,9 +432,7 @@ namespace
         std::lock_guard<std::mutex> g(lock);
         Node* n;
         Collection* c;
-        if (RECERR_T rc = lookup(sid, h, K_STRING, n, c))
-            return rc;
-        if (RECERR_T rc = writable(n))
+        if (RECERR_T rc = write(sid, h, K_STRING, n, c))
             return rc;
         Value v;
         v.s = s;
@@ -664,15 +688,12 @@ RECAPI RECERR_T kRecSetDefaults(int32_t sid)
 RECAPI RECERR_T kRecSettingSetToDefault(int32_t sid, void* sett, BOOL32 whole_subtree)
 {
     std::lock_guard<std::mutex> g(lock);
-    Node* n = nodeOf(sett);
     auto it = colls.find(sid);
-    if (!n || it == colls.end())
-        return setErr(RECERR::API_PARAMETER_ERR, "bad handle or settings collection");
-    if (!whole_subtree && !n->has)
-        return setErr(RECERR::STSMN_NOSETTING_ERR, ("no setting at node: " + n->name).c_str());
-    std::vector<Node*> nodes(1, n);
-    if (whole_subtree)
-        nodes.clear(), subtree(n, nodes);
+    std::vector<Node*> nodes;
+    if (it == colls.end())
+        return setErr(RECERR::API_PARAMETER_ERR, "no such settings collection");
+    if (RECERR_T rc = reached(sett, whole_subtree, nodes))
+        return rc;
     for (Node* m : nodes)
         it->second.erase(m);
     return ok();
@@ -681,15 +702,12 @@ RECAPI RECERR_T kRecSettingSetToDefault(int32_t sid, void* sett, BOOL32 whole_su
 RECAPI RECERR_T kRecSettingCopyValues(void* sett, int32_t src_sid, int32_t dst_sid, BOOL32 whole_subtree)
 {
     std::lock_guard<std::mutex> g(lock);
-    Node* n = nodeOf(sett);
     auto src = colls.find(src_sid), dst = colls.find(dst_sid);
-    if (!n || src == colls.end() || dst == colls.end())
-        return setErr(RECERR::API_PARAMETER_ERR, "bad handle or settings collection");
-    if (!whole_subtree && !n->has)
-        return setErr(RECERR::STSMN_NOSETTING_ERR, ("no setting at node: " + n->name).c_str());
-    std::vector<Node*> nodes(1, n);
-    if (whole_subtree)
-        nodes.clear(), subtree(n, nodes);
+    std::vector<Node*> nodes;
+    if (src == colls.end() || dst == colls.end())
+        return setErr(RECERR::API_PARAMETER_ERR, "no such settings collection");
+    if (RECERR_T rc = reached(sett, whole_subtree, nodes))
+        return rc;
     for (Node* m : nodes)
     {
         auto v = src->second.find(m);
@@ -738,60 +756,48 @@ RECAPI RECERR_T kRecSettingGetNextChild(void* the_parent, void* prev_child, void
     return ok();
 }
 
+namespace
+{
+    // Hands back one property of a node (the root for handle 0); with setting, only of a setting.
+    template <typename T, typename F>
+    RECERR_T property(void* h, bool setting, T* out, F get)
+    {
+        std::lock_guard<std::mutex> g(lock);
+        Node* n = nodeOf(h);
+        Collection* c;
+        if (setting)
+            if (RECERR_T rc = lookup(-1, h, K_NONE, n, c))
+                return rc;
+        if (!n || !out)
+            return setErr(RECERR::API_PARAMETER_ERR, "bad handle or no place for the answer");
+        *out = get(n);
+        return ok();
+    }
+}
+
 RECAPI RECERR_T kRecSettingGetName(void* node, const char** pName)
 {
-    std::lock_guard<std::mutex> g(lock);
-    Node* n = nodeOf(node);
-    if (!n || !pName)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad handle");
-    *pName = n->name.c_str();
-    return ok();
+    return property(node, false, pName, [](Node* n) { return n->name.c_str(); });
 }
 
 RECAPI RECERR_T kRecSettingGetType(void* sett, int32_t* type)
 {
-    std::lock_guard<std::mutex> g(lock);
-    Node* n = nodeOf(sett);
-    if (!n || !type)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad handle");
-    *type = n->has ? n->type : STSTYPES::STS_NONE;
-    return ok();
+    return property(sett, false, type, [](Node* n) { return n->has ? n->type : STSTYPES::STS_NONE; });
 }
 
 RECAPI RECERR_T kRecSettingHasSetting(void* sett, BOOL32* has_setting)
 {
-    std::lock_guard<std::mutex> g(lock);
-    Node* n = nodeOf(sett);
-    if (!n || !has_setting)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad handle");
-    *has_setting = n->has;
-    return ok();
+    return property(sett, false, has_setting, [](Node* n) { return (BOOL32)n->has; });
 }
 
 RECAPI RECERR_T kRecSettingIsFlagSet(void* sett, int32_t which_flags, BOOL32* is_set)
 {
-    std::lock_guard<std::mutex> g(lock);
-    Node* n;
-    Collection* c;
-    if (RECERR_T rc = lookup(-1, sett, K_NONE, n, c))
-        return rc;
-    if (!is_set)
-        return setErr(RECERR::API_PARAMETER_ERR, "no place for the answer");
-    *is_set = which_flags != 0 && (n->flags & which_flags) == which_flags;
-    return ok();
+    return property(sett, true, is_set, [=](Node* n) { return (BOOL32)(which_flags && (n->flags & which_flags) == which_flags); });
 }
 
 RECAPI RECERR_T kRecSettingGetNumberOfEnumElements(void* sett, int32_t* count)
 {
-    std::lock_guard<std::mutex> g(lock);
-    Node* n;
-    Collection* c;
-    if (RECERR_T rc = lookup(-1, sett, K_NONE, n, c))
-        return rc;
-    if (!count)
-        return setErr(RECERR::API_PARAMETER_ERR, "no place for the count");
-    *count = (int32_t)n->enums.size();
-    return ok();
+    return property(sett, true, count, [](Node* n) { return (int32_t)n->enums.size(); });
 }
 
 RECAPI RECERR_T kRecSettingGetEnumElement(void* sett, int32_t index, const char** str_value, int32_t* int_value)
@@ -1000,36 +1006,12 @@ RECAPI RECERR_T kRecSettingGetDouble(int32_t sid, void* sett, double* value) { r
 RECAPI RECERR_T kRecSettingSetDouble(int32_t sid, void* sett, double value) { return setAt(sid, sett, K_DOUBLE, 0, value); }
 RECAPI RECERR_T kRecSettingGetDoubleDefault(void* sett, double* value) { return getAt(-1, sett, K_DOUBLE, 0, value); }
 
-RECAPI RECERR_T kRecSettingGetIntArrayAt(int32_t sid, void* sett, int32_t index, int32_t* value)
-{
-    return getAt(sid, sett, K_INTARRAY, index, value);
-}
-
-RECAPI RECERR_T kRecSettingSetIntArrayAt(int32_t sid, void* sett, int32_t index, int32_t value)
-{
-    return setAt(sid, sett, K_INTARRAY, index, value);
-}
-
-RECAPI RECERR_T kRecSettingGetIntArrayDefaultAt(void* sett, int32_t index, int32_t* value)
-{
-    return getAt(-1, sett, K_INTARRAY, index, value);
-}
-
-RECAPI RECERR_T kRecSettingGetDoubleArrayAt(int32_t sid, void* sett, int32_t index, double* value)
-{
-    return getAt(sid, sett, K_DOUBLEARRAY, index, value);
-}
-
-RECAPI RECERR_T kRecSettingSetDoubleArrayAt(int32_t sid, void* sett, int32_t index, double value)
-{
-    return setAt(sid, sett, K_DOUBLEARRAY, index, value);
-}
-
-RECAPI RECERR_T kRecSettingGetDoubleArrayDefaultAt(void* sett, int32_t index, double* value)
-{
-    return getAt(-1, sett, K_DOUBLEARRAY, index, value);
-}
-
+RECAPI RECERR_T kRecSettingGetIntArrayAt(int32_t sid, void* sett, int32_t index, int32_t* value) { return getAt(sid, sett, K_INTARRAY, index, value); }
+RECAPI RECERR_T kRecSettingSetIntArrayAt(int32_t sid, void* sett, int32_t index, int32_t value) { return setAt(sid, sett, K_INTARRAY, index, value); }
+RECAPI RECERR_T kRecSettingGetIntArrayDefaultAt(void* sett, int32_t index, int32_t* value) { return getAt(-1, sett, K_INTARRAY, index, value); }
+RECAPI RECERR_T kRecSettingGetDoubleArrayAt(int32_t sid, void* sett, int32_t index, double* value) { return getAt(sid, sett, K_DOUBLEARRAY, index, value); }
+RECAPI RECERR_T kRecSettingSetDoubleArrayAt(int32_t sid, void* sett, int32_t index, double value) { return setAt(sid, sett, K_DOUBLEARRAY, index, value); }
+RECAPI RECERR_T kRecSettingGetDoubleArrayDefaultAt(void* sett, int32_t index, double* value) { return getAt(-1, sett, K_DOUBLEARRAY, index, value); }
 RECAPI RECERR_T kRecSettingGetIntArray(int32_t sid, void* sett, int32_t** value) { return getArray(sid, sett, K_INTARRAY, value, retInts); }
 RECAPI RECERR_T kRecSettingGetIntArrayDefault(void* sett, int32_t** value) { return getArray(-1, sett, K_INTARRAY, value, retInts); }
 RECAPI RECERR_T kRecSettingSetIntArray(int32_t sid, void* sett, const int32_t* value) { return setArray(sid, sett, K_INTARRAY, value); }
@@ -1070,7 +1052,7 @@ RECAPI RECERR_T kRecGetStringSettingW(int32_t sid, const char16_t* setting, char
     std::lock_guard<std::mutex> g(lock);
     if (pValue)
         *pValue = nullptr;
-    Node* n = find(root, toU8(setting ? setting : u""));
+    Node* n = root ? find(root, toU8(setting ? setting : u"")) : nullptr;
     if (!n || !n->has)
         return setErr(RECERR::STSMN_NOSETTING_ERR, ("no setting named " + toU8(setting ? setting : u"")).c_str());
     Collection* c;
