@@ -496,6 +496,14 @@ namespace OmniPageCSDK.ArgTypes
         /// The DefaultFillingMethod setting applies.
         /// </summary>
         FM_DEFAULT = 0,
+        /// <summary>
+        /// Machine print.
+        /// </summary>
+        FM_OMNIFONT = 1,
+        /// <summary>
+        /// Dot-matrix print: letters made of separate dots.
+        /// </summary>
+        FM_DRAFTDOT = 2,
     }
 
     /// <summary>

@@ -704,6 +704,21 @@ namespace OmniPageCSDK.CAPI
         [SuppressUnmanagedCodeSecurity]
         private extern static RECERR _kRecGetImgFilePageInfo(int sid, IntPtr hIFile, int nPage, [Out] IMG_INFO pImg, out IMF_FORMAT pFormat);
 
+        /// <summary>
+        /// Opens an image file for kRecSaveImgArea and kRecGetImgFilePageInfo. A file opened for
+        /// reading must exist; one opened for writing may not exist yet.
+        /// </summary>
+        [DllImport(RECAPIDLL, EntryPoint = "kRecOpenImgFile", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]
+        [SuppressUnmanagedCodeSecurity]
+        public extern static RECERR kRecOpenImgFile(string pFilename, out IntPtr hIFile, bool bWrite);
+
+        /// <summary>
+        /// Closes an image file opened by kRecOpenImgFile.
+        /// </summary>
+        [DllImport(RECAPIDLL, EntryPoint = "kRecCloseImgFile", CallingConvention = CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        public extern static RECERR kRecCloseImgFile(IntPtr hIFile);
+
         [DllImport(RECAPIDLL, EntryPoint = "kRecGetImgFileExtensions", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         [SuppressUnmanagedCodeSecurity]
         private extern static RECERR _kRecGetImgFileExtensions(IMF_FORMAT format, out IntPtr lpExtensions);

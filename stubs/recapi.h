@@ -46,6 +46,8 @@ namespace FILLAREA_FLAGS {
 }
 namespace FILLINGMETHOD {
     constexpr int32_t FM_DEFAULT = 0;
+    constexpr int32_t FM_OMNIFONT = 1;
+    constexpr int32_t FM_DRAFTDOT = 2;
 }
 namespace FindTextAction {
     constexpr int32_t FTA_HIGHLIGHT = 1;
@@ -332,7 +334,8 @@ typedef int32_t (*ONETOUCH_FN)(int32_t nPage, RECERR_T rc, void* context);
 // ---- shared state of the stand-in ----
 
 // One image of a page: rows top-down, each row padded to 4 bytes. 1 bpp is MSB first with
-// 1 = black; 8 bpp is grey (0 = black) unless pal is set; 24 bpp is B,G,R; 32 bpp is B,G,R,A.
+// 1 = black; 8 bpp is grey (0 = black) unless pal is set (entries 0xRRGGBB); 24 bpp is B,G,R;
+// 32 bpp is B,G,R,A.
 struct Img
 {
     int32_t w = 0, h = 0, bpp = 0, dpix = 0, dpiy = 0;
@@ -367,6 +370,11 @@ struct Page
     std::vector<int32_t> languages;
     bool recognized = false;
     bool morFaxed = false;
+    // Projective map of original-image points to current-image points, row-major 3x3, and the
+    // lines and frames the last line removal found (stubs/image.cpp).
+    double xform[9] = {1, 0, 0, 0, 1, 0, 0, 0, 1};
+    std::vector<RLINE> lines;
+    std::vector<CELL_INFO> frames;
 };
 
 // Errors: every entry point returns through setErr, which keeps the thread's last error.
