@@ -39,6 +39,10 @@ namespace OmniPageCSDK.ArgTypes
         /// Warning: the output format list has no more entries.
         /// </summary>
         APIP_NOMORE_WARN = 0x0801,
+        /// <summary>
+        /// Warning: a template or zone attribute list has no more entries.
+        /// </summary>
+        API_NOMORE_WARN = 0x0101,
 
         /// <summary>
         /// A parameter is not valid.
@@ -581,6 +585,10 @@ namespace OmniPageCSDK.ArgTypes
         /// Flowing text.
         /// </summary>
         WT_FLOW = 0,
+        /// <summary>
+        /// A table: its cells form a grid.
+        /// </summary>
+        WT_TABLE = 1,
     }
 
     /// <summary>

@@ -154,6 +154,7 @@ namespace RECERR {
     constexpr int32_t CHR_NOMORE_WARN = 1025;
     constexpr int32_t SPL_NOMORE_WARN = 1281;
     constexpr int32_t APIP_NOMORE_WARN = 2049;
+    constexpr int32_t API_NOMORE_WARN = 257;
     constexpr int32_t API_PARAMETER_ERR = (int32_t)0x80040101;
     constexpr int32_t API_ERROR_ERR = (int32_t)0x80040102;
     constexpr int32_t API_MEMORY_ERR = (int32_t)0x80040103;
@@ -237,6 +238,7 @@ namespace STSTYPES {
 }
 namespace ZONETYPE {
     constexpr int32_t WT_FLOW = 0;
+    constexpr int32_t WT_TABLE = 1;
 }
 
 // ---- structs (src/ArgTypes.cs, natural alignment) ----
@@ -342,6 +344,7 @@ struct Img
 };
 
 // A zone, user or OCR: the rectangles it is made of and its own fields (stubs/zones.cpp).
+// anchorRegExp is the zone's regular expression: an anchor's, or a form field's data rule.
 struct Zone
 {
     _ZONE z {};
@@ -365,6 +368,8 @@ struct Page
     std::u16string choices, suggestions, fontFaces;
     std::vector<uint32_t> letterPalette;
     std::vector<int32_t> languages;
+    std::u16string formTemplate;
+    std::vector<std::pair<std::u16string, std::u16string>> templateAttrs;
     bool recognized = false;
     bool morFaxed = false;
 };
