@@ -162,6 +162,19 @@ namespace
         z.z.rectBBox = boundingBox(z.rects);
     }
 
+    RECERR_T getInfo(void* hPage, _ZONE* pZone, int32_t nZone, bool ocr)
+    {
+        std::lock_guard<std::mutex> g(lock);
+        RECERR_T rc;
+        Zone* z = zoneAt(hPage, nZone, ocr, rc);
+        if (!z)
+            return rc;
+        if (!pZone)
+            return setErr(RECERR::API_PARAMETER_ERR, "no place for the zone");
+        *pZone = z->z;
+        return ok();
+    }
+
     RECERR_T updateZone(void* hPage, const _ZONE* pZone, int32_t nZone, bool ocr)
     {
         std::lock_guard<std::mutex> g(lock);
@@ -606,28 +619,12 @@ RECAPI RECERR_T kRecInsertZone(void* hPage, int32_t iiImg, const _ZONE* pZone, i
 
 RECAPI RECERR_T kRecGetZoneInfo(void* hPage, int32_t iiImg, _ZONE* pZone, int32_t nZone)
 {
-    std::lock_guard<std::mutex> g(lock);
-    RECERR_T rc;
-    Zone* z = zoneAt(hPage, nZone, false, rc);
-    if (!z)
-        return rc;
-    if (!pZone)
-        return setErr(RECERR::API_PARAMETER_ERR, "no place for the zone");
-    *pZone = z->z;
-    return ok();
+    return getInfo(hPage, pZone, nZone, false);
 }
 
 RECAPI RECERR_T kRecGetOCRZoneInfo(void* hPage, int32_t iiImage, _ZONE* pZone, int32_t nZone)
 {
-    std::lock_guard<std::mutex> g(lock);
-    RECERR_T rc;
-    Zone* z = zoneAt(hPage, nZone, true, rc);
-    if (!z)
-        return rc;
-    if (!pZone)
-        return setErr(RECERR::API_PARAMETER_ERR, "no place for the zone");
-    *pZone = z->z;
-    return ok();
+    return getInfo(hPage, pZone, nZone, true);
 }
 
 RECAPI RECERR_T kRecUpdateZone(void* hPage, int32_t iiImg, const _ZONE* pZone, int32_t nZone)
