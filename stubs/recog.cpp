@@ -30,7 +30,8 @@
 //   nonzero answer stops the batch with API_ERROR_ERR) and writes the text document as above; the
 //   template is not used. kRecProcessPages stops at a file it cannot read and returns its error;
 //   kRecProcessPagesEx records it as a soft error (rc, file index, page 0) in the list
-//   kRecGetRPPErrorList gives until the next batch, and goes on.
+//   kRecGetRPPErrorList gives until the next batch, and goes on (a page whose recognition fails
+//   likewise, with its page index in the file).
 // - With an IO-stream handler set (kRecSetIOStreamCB), a file read or write of the stand-in goes
 //   through it when its "is" callback claims the name (read: open mode 0; write: mode 1, or mode 2
 //   and a seek to the end to append); other names, and every name without a handler, use stdio.
