@@ -46,6 +46,8 @@ namespace FILLAREA_FLAGS {
 }
 namespace FILLINGMETHOD {
     constexpr int32_t FM_DEFAULT = 0;
+    constexpr int32_t FM_OMNIFONT = 1;
+    constexpr int32_t FM_DRAFTDOT = 2;
 }
 namespace FindTextAction {
     constexpr int32_t FTA_HIGHLIGHT = 1;
@@ -154,6 +156,7 @@ namespace RECERR {
     constexpr int32_t CHR_NOMORE_WARN = 1025;
     constexpr int32_t SPL_NOMORE_WARN = 1281;
     constexpr int32_t APIP_NOMORE_WARN = 2049;
+    constexpr int32_t API_NOMORE_WARN = 257;
     constexpr int32_t API_PARAMETER_ERR = (int32_t)0x80040101;
     constexpr int32_t API_ERROR_ERR = (int32_t)0x80040102;
     constexpr int32_t API_MEMORY_ERR = (int32_t)0x80040103;
@@ -237,6 +240,7 @@ namespace STSTYPES {
 }
 namespace ZONETYPE {
     constexpr int32_t WT_FLOW = 0;
+    constexpr int32_t WT_TABLE = 1;
 }
 
 // ---- structs (src/ArgTypes.cs, natural alignment) ----
@@ -332,7 +336,8 @@ typedef int32_t (*ONETOUCH_FN)(int32_t nPage, RECERR_T rc, void* context);
 // ---- shared state of the stand-in ----
 
 // One image of a page: rows top-down, each row padded to 4 bytes. 1 bpp is MSB first with
-// 1 = black; 8 bpp is grey (0 = black) unless pal is set; 24 bpp is B,G,R; 32 bpp is B,G,R,A.
+// 1 = black; 8 bpp is grey (0 = black) unless pal is set (entries 0xRRGGBB); 24 bpp is B,G,R;
+// 32 bpp is B,G,R,A.
 struct Img
 {
     int32_t w = 0, h = 0, bpp = 0, dpix = 0, dpiy = 0;
@@ -342,6 +347,7 @@ struct Img
 };
 
 // A zone, user or OCR: the rectangles it is made of and its own fields (stubs/zones.cpp).
+// anchorRegExp is the zone's regular expression: an anchor's, or a form field's data rule.
 struct Zone
 {
     _ZONE z {};
@@ -365,8 +371,15 @@ struct Page
     std::u16string choices, suggestions, fontFaces;
     std::vector<uint32_t> letterPalette;
     std::vector<int32_t> languages;
+    std::u16string formTemplate;
+    std::vector<std::pair<std::u16string, std::u16string>> templateAttrs;
     bool recognized = false;
     bool morFaxed = false;
+    // Projective map of original-image points to current-image points, row-major 3x3, and the
+    // lines and frames the last line removal found (stubs/image.cpp).
+    double xform[9] = {1, 0, 0, 0, 1, 0, 0, 0, 1};
+    std::vector<RLINE> lines;
+    std::vector<CELL_INFO> frames;
 };
 
 // Errors: every entry point returns through setErr, which keeps the thread's last error.
