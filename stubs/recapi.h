@@ -368,6 +368,7 @@ struct Page
     std::u16string choices, suggestions, fontFaces;
     std::vector<uint32_t> letterPalette;
     std::vector<int32_t> languages;
+    // The form template found for the page (stubs/zones.cpp): its name and attributes.
     std::u16string formTemplate;
     std::vector<std::pair<std::u16string, std::u16string>> templateAttrs;
     bool recognized = false;

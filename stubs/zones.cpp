@@ -34,7 +34,8 @@
 //   without one).
 //
 // Form template library: a UTF-8 text file, one item a line as `keyword value`; blank lines and
-// lines starting with '#' are skipped. An unknown keyword or a bad number is a format error.
+// lines starting with '#' are skipped. An unknown keyword, a line before the first template or a
+// bad number is a format error.
 //   template NAME            starts a template; NAME (the rest of the line) is its full name
 //   path FORMPATH            the form file the template was made from
 //   page N                   its page in that form
@@ -43,7 +44,7 @@
 //   field NAME               the zone's form field name
 //   anchor TEXT              the zone's anchor text (the zone is an anchor)
 //   regexp EXPR              the zone's regular expression
-//   refs I ...               indexes of the template's zones the zone takes as reference anchors
+//   refs I ...               the zone's reference anchors: 1, 2 or 4 other zones of the template
 //   attr KEY=VALUE           an attribute of the zone above, or of the template before any zone
 //   verified                 the zone's user state: its text was checked by the template's user
 // Finding a template for a page takes, among the given templates of the form path and pages
