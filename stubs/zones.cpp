@@ -405,6 +405,17 @@ namespace
         return ok();
     }
 
+    // A count and array of cells (table or comb) that a caller hands in: none empty.
+    template <class Cell> bool cellsOk(const Cell* cells, int32_t n)
+    {
+        if (n < 0 || (n > 0 && !cells))
+            return false;
+        for (int32_t i = 0; i < n; ++i)
+            if (!validRect(cells[i].rectBBox))
+                return false;
+        return true;
+    }
+
     // The table zone at xZone (user or OCR).
     Zone* tableAt(void* hPage, int32_t xZone, bool ocr, RECERR_T& rc)
     {
@@ -928,11 +939,8 @@ RECAPI RECERR_T kRecSetCombCells(void* hPage, int32_t iiImg, int32_t xZone, cons
     Zone* z = zoneAt(hPage, xZone, false, rc);
     if (!z)
         return rc;
-    if (nCells < 0 || (nCells > 0 && !pCells))
-        return setErr(RECERR::API_PARAMETER_ERR, "no cells");
-    for (int32_t i = 0; i < nCells; ++i)
-        if (!validRect(pCells[i].rectBBox))
-            return setErr(RECERR::API_PARAMETER_ERR, "an empty cell");
+    if (!cellsOk(pCells, nCells))
+        return setErr(RECERR::API_PARAMETER_ERR, "no cells or an empty cell");
     z->combCells.assign(pCells, pCells + nCells);
     return ok();
 }
@@ -971,13 +979,11 @@ RECAPI RECERR_T kRecSetCells(void* hPage, int32_t iiImg, int32_t xZone, const CE
     Zone* z = tableAt(hPage, xZone, false, rc);
     if (!z)
         return rc;
-    if (nCells < 0 || (nCells > 0 && !pCells))
-        return setErr(RECERR::API_PARAMETER_ERR, "no cells");
+    if (!cellsOk(pCells, nCells))
+        return setErr(RECERR::API_PARAMETER_ERR, "no cells or an empty cell");
     std::vector<CELL_INFO> cells(pCells, pCells + nCells);
     for (size_t i = 0; i < cells.size(); ++i)
     {
-        if (!validRect(cells[i].rectBBox))
-            return setErr(RECERR::API_PARAMETER_ERR, "an empty cell");
         for (size_t j = 0; j < i; ++j)
             if (intersects(cells[i].rectBBox, cells[j].rectBBox))
                 return setErr(RECERR::API_PARAMETER_ERR, "two cells overlap");
