@@ -83,16 +83,12 @@ namespace CAPI.Tests
             return string.Join(";", all);
         }
 
-        class CheckWords : CHECKWORD_CB
-        {
-        }
-
         [Fact]
         public void UserZones_InsertUpdateAddSubAndLayout_ReadBack()
         {
             Engine.Start();
             IntPtr page = NewPage(200, 100);
-            CheckWords check = new CheckWords();
+            CHECKWORD_CB check = new CHECKWORD_CB();
             ZONE zone = new ZONE();
             RecAPI.kRecInitZone(zone);
             zone.rectBBox = R(10, 10, 110, 60);
