@@ -28,6 +28,19 @@ namespace CAPI.Tests
             Assert.True(settings.ScannerIsInterfaceReady);
         }
 
+        /// <summary>
+        /// A new collection with the scanner started and selected, scanning at 100 dpi.
+        /// </summary>
+        private static Settings ScanSession()
+        {
+            Engine.Start();
+            Settings settings = new Settings(Settings.Base);
+            StartScanner(settings);
+            settings.ScannerSelected = Settings.AllScanners[0];
+            settings.ScannerResolution = 100;
+            return settings;
+        }
+
         private class PageCounter : ONETOUCH_CB
         {
             public int pages;
@@ -141,13 +154,9 @@ namespace CAPI.Tests
         [Fact]
         public void ScanPagesWritesBlankPagesOfTheSetSize()
         {
-            Engine.Start();
             string file = Path.Combine(Path.GetTempPath(), "scan-" + Guid.NewGuid().ToString("N") + ".bmp");
-            using (Settings settings = new Settings(Settings.Base))
+            using (Settings settings = ScanSession())
             {
-                StartScanner(settings);
-                settings.ScannerSelected = Settings.AllScanners[0];
-                settings.ScannerResolution = 100;
                 settings.ScannerBitsPerSample = RSDII.BPS_8;
                 settings.ScannerPaperSize = settings.ScannerStandardPaperSize(RSDPP.PP_A5);
                 PageCounter counter = new PageCounter();
@@ -170,13 +179,9 @@ namespace CAPI.Tests
         [Fact]
         public void FeederScansEverySheetUntilTheCallbackStops()
         {
-            Engine.Start();
             string file = Path.Combine(Path.GetTempPath(), "scan-" + Guid.NewGuid().ToString("N") + ".tif");
-            using (Settings settings = new Settings(Settings.Base))
+            using (Settings settings = ScanSession())
             {
-                StartScanner(settings);
-                settings.ScannerSelected = Settings.AllScanners[0];
-                settings.ScannerResolution = 100;
                 settings.ScannerPaperSource = RSDPS.PS_ADF;
                 settings.ScannerDuplex = RSDDX.DX_DUPLEX;
                 PageCounter all = new PageCounter();
