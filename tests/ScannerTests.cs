@@ -163,10 +163,12 @@ namespace CAPI.Tests
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecScanPages(settings.SID, file, IMF_FORMAT.BMP_UNCOMPRESSED, counter));
                 Assert.Equal("0:0 ", counter.calls);
 
+                IntPtr hIFile;
                 IMG_INFO info;
                 IMF_FORMAT format;
-                // TODO: open the file with the image-file pair of area img
-                Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetImgFilePageInfo(settings.SID, IntPtr.Zero, 0, out info, out format));
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecOpenImgFile(file, out hIFile, false));
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetImgFilePageInfo(settings.SID, hIFile, 0, out info, out format));
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecCloseImgFile(hIFile));
                 Assert.Equal(IMF_FORMAT.BMP_UNCOMPRESSED, format);
                 Assert.Equal(582, info.Size.cx);
                 Assert.Equal(826, info.Size.cy);
