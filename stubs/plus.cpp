@@ -14,7 +14,7 @@
 //   page itself (the document owns it), and RecFormatPageStore recognises it (recognizePage).
 // - Page statistics: one page, its OCR zones (its user zones while not recognised), its letters,
 //   and the rejected ones (as stubs/recog.cpp counts them); no time is spent.
-// - Output formats: "Text" (UTF-8 text of each page, a form feed between pages) and "HTML" (each
+// - Output formats: "TXT" (UTF-8 text of each page, a form feed between pages) and "HTML" (each
 //   page a <div>, line ends <br>, found text kept as <mark>, <u> and <s>). The session's current
 //   format is the setting APIPlus.Output.TextFormat, its level APIPlus.Output.OutputLevel (kept,
 //   both formats write the same at every level), and the output settings handle is the handle of
@@ -50,7 +50,11 @@ extern "C" {
 RECERR_T kRecProcessPagesEx(int32_t sid, const char16_t* docFile, const char16_t* const* imageFiles,
     ONETOUCH_FN cb, void* context, const char16_t* tmpl);
 RECERR_T kRecGetRPPErrorList(_RPPERRORS** errs);
-RECERR_T kRecSettingGetHandle(void* root, const char* name, void** handle, BOOL32* hasSetting);
+RECERR_T kRecLoadFormTemplateLibraryW(int32_t sid, const char16_t* lib, BOOL32 loadSts, void*** tmpls, int32_t* n);
+RECERR_T kRecFreeFormTemplateArray(void** tmpls, int32_t n, BOOL32 flag);
+RECERR_T kRecFindFormTemplateW(int32_t sid, void* hPage, void** tmpls, int32_t n, const char16_t* formPath,
+    int32_t firstPage, int32_t lastPage, void** collection, void** best, int32_t* confidence, int32_t* nMatching);
+RECERR_T kRecGetOCRZoneText(int32_t sid, void* hPage, int32_t nZone, char16_t** text, int32_t* length);
 }
 
 namespace
@@ -64,7 +68,7 @@ namespace
 
     struct OutputFormat { const char16_t* name; const char16_t* description; const char16_t* extension; };
     const OutputFormat formats[] = {
-        { u"Text", u"Plain text, UTF-8, a form feed between pages", u"txt" },
+        { u"TXT", u"Plain text, UTF-8, a form feed between pages", u"txt" },
         { u"HTML", u"HTML, one div a page, found text marked", u"htm" },
     };
     constexpr int32_t nFormats = sizeof(formats) / sizeof(formats[0]);
@@ -143,6 +147,22 @@ namespace
         io.pod(z.barBinary), io.pod(z.fteState);
     }
 
+    typedef std::vector<std::pair<std::u16string, std::u16string>> Attrs;
+
+    void putAttrs(Writer& w, const Attrs& attrs)
+    {
+        w.pod((uint32_t)attrs.size());
+        for (auto& a : attrs)
+            w.str(a.first), w.str(a.second);
+    }
+
+    void getAttrs(Reader& r, Attrs& attrs)
+    {
+        attrs.resize(r.count(8));
+        for (auto& a : attrs)
+            r.str(a.first), r.str(a.second);
+    }
+
     void putZones(Writer& w, const std::vector<Zone>& zones)
     {
         w.pod((uint32_t)zones.size());
@@ -150,9 +170,7 @@ namespace
         {
             z.z.chk_fn = nullptr;
             zoneIO(w, z);
-            w.pod((uint32_t)z.attrs.size());
-            for (auto& a : z.attrs)
-                w.str(a.first), w.str(a.second);
+            putAttrs(w, z.attrs);
         }
     }
 
@@ -162,9 +180,7 @@ namespace
         for (Zone& z : zones)
         {
             zoneIO(r, z);
-            z.attrs.resize(r.count(8));
-            for (auto& a : z.attrs)
-                r.str(a.first), r.str(a.second);
+            getAttrs(r, z.attrs);
         }
     }
 
@@ -177,8 +193,8 @@ namespace
             io.vec(img.pal), io.vec(img.px);
         }
         io.vec(p.letters), io.vec(d.marks), io.vec(p.letterPalette), io.vec(p.languages);
-        io.str(p.choices), io.str(p.suggestions), io.str(p.fontFaces);
-        io.pod(p.recognized), io.pod(p.morFaxed);
+        io.str(p.choices), io.str(p.suggestions), io.str(p.fontFaces), io.str(p.formTemplate);
+        io.pod(p.recognized), io.pod(p.morFaxed), io.pod(p.xform);
     }
 
     RECERR_T saveDoc(const Doc& doc, const std::string& path)
@@ -189,6 +205,7 @@ namespace
         for (const DocPage& d : doc.pages)
         {
             pageIO(w, d);
+            putAttrs(w, d.page.templateAttrs);
             putZones(w, d.page.zones);
             putZones(w, d.page.ocrZones);
         }
@@ -209,6 +226,7 @@ namespace
         for (DocPage& d : pages)
         {
             pageIO(r, d);
+            getAttrs(r, d.page.templateAttrs);
             getZones(r, d.page.zones);
             getZones(r, d.page.ocrZones);
         }
@@ -305,6 +323,17 @@ namespace
         return true;
     }
 
+    // The pages a SET template is for: those listed by indices, or all of the document's.
+    RECERR_T setPages(void* hDoc, const int32_t* indices, int32_t n, const char16_t* settemplate, std::vector<int32_t>& list)
+    {
+        Doc* doc = docOf(hDoc);
+        if (!doc || !settemplate)
+            return setErr(RECERR::API_PARAMETER_ERR, "bad document handle or template");
+        if (!listPages(doc, indices, n, list))
+            return setErr(RECERR::API_INDEX_ERR, "page index out of range");
+        return ok();
+    }
+
     // ---- find text ----
     bool wordChar(char16_t c) { return c > 127 || iswalnum(c); }
 
@@ -394,12 +423,72 @@ namespace
     }
 
     // ---- forms ----
-    std::vector<std::string> fileList(const char16_t* const* files)
+    // The pages of an input form file: a document of this format, else an image file.
+    RECERR_T formPages(const std::string& path, std::vector<DocPage>& pages)
     {
-        std::vector<std::string> r;
-        for (size_t i = 0; files && files[i]; ++i)
-            r.push_back(path8(files[i]));
-        return r;
+        std::vector<uint8_t> head;
+        if (fileRead(path, head) && head.size() >= sizeof(kMagic) && !memcmp(head.data(), kMagic, sizeof(kMagic)))
+            return loadDoc(path, pages);
+        std::vector<Img> images;
+        RECERR_T rc = readImageFile(path, images);
+        for (size_t i = 0; rc >= 0 && i < images.size(); ++i)
+        {
+            pages.emplace_back();
+            pages.back().page.img[IMAGEINDEX::II_ORIGINAL] = pages.back().page.img[IMAGEINDEX::II_CURRENT] = images[i];
+        }
+        return rc < 0 ? rc : ok();
+    }
+
+    // Matches each page of the inputs against the templates of the libraries (of form pages first
+    // to last, -1 for no bound) and writes each form field's text to the output file.
+    RECERR_T processForms(int32_t sid, const std::vector<const char16_t*>& libs, int32_t first, int32_t last,
+        const char16_t* const* inputs, const char16_t* output)
+    {
+        if (!inputs || !output)
+            return setErr(RECERR::API_PARAMETER_ERR, "no input or output file");
+        std::vector<void*> tmpls;
+        RECERR_T rc = RECERR::REC_OK;
+        for (size_t i = 0; rc >= 0 && i < libs.size(); ++i)
+        {
+            void** arr = nullptr;
+            int32_t n = 0;
+            rc = libs[i] ? kRecLoadFormTemplateLibraryW(sid, libs[i], 0, &arr, &n)
+                : setErr(RECERR::API_PARAMETER_ERR, "no template file");
+            tmpls.insert(tmpls.end(), arr, arr + n);
+            kRecFree(arr);
+        }
+        std::string out;
+        for (size_t i = 0; rc >= 0 && inputs[i]; ++i)
+        {
+            std::vector<DocPage> pages;
+            rc = formPages(path8(inputs[i]), pages);
+            for (size_t k = 0; rc >= 0 && k < pages.size(); ++k)
+            {
+                Page* p = newPage();
+                *p = pages[k].page;
+                void *coll, *best;
+                rc = kRecFindFormTemplateW(sid, p, tmpls.data(), (int32_t)tmpls.size(), nullptr, first, last,
+                    &coll, &best, nullptr, nullptr);
+                rc = rc < 0 ? rc : recognizePage(sid, p);
+                out += "[" + path8(inputs[i]) + " " + std::to_string(k + 1) + " " + toU8(p->formTemplate) + "]\n";
+                for (int32_t z = 0; rc >= 0 && z < (int32_t)p->ocrZones.size(); ++z)
+                {
+                    char16_t* text = nullptr;
+                    int32_t len = 0;
+                    rc = kRecGetOCRZoneText(sid, p, z, &text, &len);
+                    if (rc >= 0 && !p->ocrZones[z].fieldName.empty())
+                        out += toU8(p->ocrZones[z].fieldName) + "=" + toU8(std::u16string(text, len)) + "\n";
+                    kRecFree(text);
+                }
+                deletePage(p);
+            }
+        }
+        kRecFreeFormTemplateArray(tmpls.data(), (int32_t)tmpls.size(), 0);
+        if (rc < 0)
+            return setErr(rc, "a template or input file cannot be used");
+        if (!fileWrite(path8(output), std::vector<uint8_t>(out.begin(), out.end())))
+            return setErr(RECERR::IMF_FILE_ERR, "cannot write the output file");
+        return ok();
     }
 }
 
@@ -663,10 +752,9 @@ RECAPI RECERR_T RecGetOutputFormatInfoW(const char16_t* formatName, OUTPUTCONVER
 
 RECAPI RECERR_T RecGetOutputSettingsHandle(int32_t sid, void** hSetting)
 {
-    BOOL32 has = 0;
     if (!hSetting)
         return setErr(RECERR::API_PARAMETER_ERR, "bad handle pointer");
-    return kRecSettingGetHandle(nullptr, "APIPlus.Output", hSetting, &has);
+    return kRecSettingGetHandle(nullptr, "APIPlus.Output", hSetting, nullptr);
 }
 
 RECAPI RECERR_T RecSetOutputLevel(int32_t sid, int32_t outLevel)
@@ -822,31 +910,49 @@ RECAPI RECERR_T RecFindTextClose(void* hFt)
     return ok();
 }
 
+// ---- forms ----
+
+RECAPI RECERR_T RecProcessFormPagesPDFW(int32_t sid, const char16_t* sampleFormFile, const char16_t* pageRange,
+    const char16_t* const* inputFormFiles, const char16_t* outputDTXTFile)
+{
+    std::lock_guard<std::recursive_mutex> g(plusLock);
+    std::string range = pageRange ? path8(pageRange) : "";
+    int32_t first = -1, last = -1, used = 0;
+    if (!range.empty() && (sscanf(range.c_str(), "%d%n-%d%n", &first, &used, &last, &used) < 1 || used != (int32_t)range.size()))
+        return setErr(RECERR::API_PARAMETER_ERR, "bad page range");
+    return processForms(sid, { sampleFormFile }, first, range.find('-') == std::string::npos ? first : last,
+        inputFormFiles, outputDTXTFile);
+}
+
+RECAPI RECERR_T RecProcessFormPagesTemplateW(int32_t sid, const char16_t* const* inputFormTemplFiles,
+    const char16_t* const* inputFormFiles, const char16_t* outputDTXTFile)
+{
+    std::lock_guard<std::recursive_mutex> g(plusLock);
+    std::vector<const char16_t*> libs;
+    for (size_t i = 0; inputFormTemplFiles && inputFormTemplFiles[i]; ++i)
+        libs.push_back(inputFormTemplFiles[i]);
+    return processForms(sid, libs, -1, -1, inputFormFiles, outputDTXTFile);
+}
+
 // ---- SET ----
 
 RECAPI RECERR_T RecSETDialogW(void* hWnd, int32_t sid, void* hDoc, const int32_t* indices, int32_t nCount,
     const char16_t* settemplate, char16_t* outtemplate, int32_t nBuffLength)
 {
     std::lock_guard<std::recursive_mutex> g(plusLock);
-    Doc* doc = docOf(hDoc);
     std::vector<int32_t> list;
-    if (!doc || !settemplate)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad document handle or template");
-    if (!listPages(doc, indices, nCount, list))
-        return setErr(RECERR::API_INDEX_ERR, "page index out of range");
-    return copyOut(outtemplate, nBuffLength, settemplate);
+    RECERR_T rc = setPages(hDoc, indices, nCount, settemplate, list);
+    return rc < 0 ? rc : copyOut(outtemplate, nBuffLength, settemplate);
 }
 
 RECAPI RECERR_T RecExecuteSETW(int32_t sid, void* hDoc, const int32_t* indices, int32_t nCount,
     const char16_t* settemplate)
 {
     std::lock_guard<std::recursive_mutex> g(plusLock);
-    Doc* doc = docOf(hDoc);
     std::vector<int32_t> list;
-    if (!doc || !settemplate)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad document handle or template");
-    if (!listPages(doc, indices, nCount, list))
-        return setErr(RECERR::API_INDEX_ERR, "page index out of range");
+    RECERR_T rc = setPages(hDoc, indices, nCount, settemplate, list);
+    if (rc < 0)
+        return rc;
     std::u16string t = settemplate, file, format = toU16(stsGetString(sid, kFormat));
     for (size_t at = 0; at < t.size();)
     {
@@ -862,5 +968,5 @@ RECAPI RECERR_T RecExecuteSETW(int32_t sid, void* hDoc, const int32_t* indices, 
     }
     if (file.empty())
         return setErr(RECERR::API_PARAMETER_ERR, "the template names no file");
-    return writeOutput(sid, *doc, list, format, toU8(file));
+    return writeOutput(sid, *docOf(hDoc), list, format, toU8(file));
 }

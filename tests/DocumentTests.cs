@@ -76,11 +76,15 @@ namespace CAPI.Tests
             return sb.ToString();
         }
 
-        private static string PageLetters(IntPtr hDoc, int iPage)
+        /// <summary>
+        /// The letters of a document's page, and its current image.
+        /// </summary>
+        private static string PageLetters(IntPtr hDoc, int iPage, out IMG_INFO info, out byte[] px)
         {
             IntPtr hPage;
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPage(0, hDoc, iPage, out hPage));
             string s = Letters(hPage);
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetImgArea(0, hPage, IMAGEINDEX.II_CURRENT, out info, out px));
             RecAPI.kRecFreeImg(hPage);
             return s;
         }
@@ -132,7 +136,9 @@ namespace CAPI.Tests
             int n;
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPageCount(0, hDoc, out n));
             Assert.Equal(3, n);
-            Assert.Equal("two", PageLetters(hDoc, 1));
+            IMG_INFO info;
+            byte[] px;
+            Assert.Equal("two", PageLetters(hDoc, 1, out info, out px));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecUpdatePage(0, hDoc, 0, four));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecMovePage(0, hDoc, 2, 0));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecDeletePage(0, hDoc, 1));
@@ -158,15 +164,9 @@ namespace CAPI.Tests
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecOpenDoc(0, file, out hDoc));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPageCount(0, hDoc, out n));
             Assert.Equal(2, n);
-            Assert.Equal("three", PageLetters(hDoc, 0));
-            IntPtr hPage;
-            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPage(0, hDoc, 1, out hPage));
-            Assert.Equal("two", Letters(hPage));
-            IMG_INFO info;
-            byte[] px;
-            Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetImgArea(0, hPage, IMAGEINDEX.II_CURRENT, out info, out px));
+            Assert.Equal("three", PageLetters(hDoc, 0, out info, out px));
+            Assert.Equal("two", PageLetters(hDoc, 1, out info, out px));
             Assert.Equal(new[] { 18, 16, 20 }, new[] { info.Size.cx, info.Size.cy, (int)px[0] });
-            RecAPI.kRecFreeImg(hPage);
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecCloseDoc(0, hDoc));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecDeleteDoc(file));
             Assert.False(File.Exists(file));
@@ -194,9 +194,11 @@ namespace CAPI.Tests
         [Fact]
         public void OutputFormatsLevelAndConversion()
         {
+            // The plus start fills the handles the typed Settings properties of the plus API use.
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecInitPlus("Tests", "CAPI.Tests"));
             string[] names;
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetAllOutputFormats(out names));
-            Assert.Equal(new[] { "Text", "HTML" }, names);
+            Assert.Equal(new[] { "TXT", "HTML" }, names);
             Assert.Equal(names, Settings.AllOutputFormats);
             OUTPUTCONVERTERINFO info;
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetOutputFormatInfo("HTML", out info));
@@ -226,7 +228,7 @@ namespace CAPI.Tests
                 IntPtr hDoc = MakeDoc("a<b", "c d");
                 string html = Path.Combine(dir, "out.htm"), text = Path.Combine(dir, "out.txt");
                 Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecConvert2Doc(0, hDoc, html));
-                Settings.Base.OutputFormat = "Text";
+                Settings.Base.OutputFormat = "TXT";
                 Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecConvert2Doc(0, hDoc, text));
                 RecAPIPlus.RecCloseDoc(0, hDoc);
                 Assert.Equal("<html><body>\n<div class=\"page\">a&lt;b</div>\n<div class=\"page\">c d</div>\n</body></html>\n",
@@ -302,15 +304,11 @@ namespace CAPI.Tests
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecFindTextClose(hFt));
             Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPIPlus.RecFindTextNext(hFt, out ft));
 
-            IntPtr hPage;
-            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPage(0, hDoc, 1, out hPage));
-            Assert.Equal("dog", Letters(hPage));
             IMG_INFO info;
             byte[] px;
-            Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetImgArea(0, hPage, IMAGEINDEX.II_CURRENT, out info, out px));
+            Assert.Equal("dog", PageLetters(hDoc, 1, out info, out px));
             int stride = (int)info.BytesPerLine;
             Assert.Equal(new byte[] { 0, 255, 255, 0 }, new[] { px[1 * stride], px[2 * stride], px[2 * stride + 17], px[2 * stride + 18] });
-            RecAPI.kRecFreeImg(hPage);
 
             string html = Path.Combine(dir, "marked.htm");
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecExecuteSET(0, hDoc, new[] { 0 }, "file=" + html + ";format=HTML"));
@@ -335,10 +333,28 @@ namespace CAPI.Tests
         }
 
         [Fact]
+        public void FormPagesWriteTheirFieldsText()
+        {
+            string lib = Path.Combine(dir, "forms.lib");
+            File.WriteAllText(lib, "template Invoice\npath form.pdf\npage 1\nsize 66 16\nzone Name 0 0 30 16\nfield name\n" +
+                "zone Total 36 0 66 16\nfield total\ntemplate Other\npath form.pdf\npage 2\nsize 100 16\nzone All 0 0 66 16\nfield all\n");
+            IntPtr hDoc = MakeDoc("abcde fghij");
+            string form = Path.Combine(dir, "form.rdoc"), bmp = WriteBmp("form.bmp", 66, 16), output = Path.Combine(dir, "fields.txt");
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecSaveDoc(0, hDoc, form));
+            RecAPIPlus.RecCloseDoc(0, hDoc);
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessFormPagesTemplate(0, new[] { lib }, new[] { form, bmp }, output));
+            Assert.Equal("[" + form + " 1 Invoice]\nname=abcde\ntotal=fghij\n[" + bmp + " 1 Invoice]\nname=\ntotal=\n", File.ReadAllText(output));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "2", new[] { form }, output));
+            Assert.Equal("[" + form + " 1 Other]\nall=abcde fghij\n", File.ReadAllText(output));
+            Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "2-x", new[] { form }, output));
+            Assert.Equal(RECERR.IMF_FILE_ERR, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "", new[] { Path.Combine(dir, "none.bmp") }, output));
+        }
+
+        [Fact]
         public void SetTemplateExportsListedPages()
         {
             IntPtr hDoc = MakeDoc("ab", "cd");
-            string file = Path.Combine(dir, "set.txt"), template = "file=" + file + ";format=Text", back;
+            string file = Path.Combine(dir, "set.txt"), template = "file=" + file + ";format=TXT", back;
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecSETDialog(IntPtr.Zero, 0, hDoc, null, template, out back));
             Assert.Equal(template, back);
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecExecuteSET(0, hDoc, new[] { 1 }, back));
@@ -346,7 +362,7 @@ namespace CAPI.Tests
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecExecuteSET(0, hDoc, null, back));
             Assert.Equal("ab\fcd", File.ReadAllText(file));
             Assert.Equal(RECERR.API_INDEX_ERR, RecAPIPlus.RecExecuteSET(0, hDoc, new[] { 2 }, back));
-            Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPIPlus.RecExecuteSET(0, hDoc, null, "format=Text"));
+            Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPIPlus.RecExecuteSET(0, hDoc, null, "format=TXT"));
             RecAPIPlus.RecCloseDoc(0, hDoc);
         }
     }
