@@ -2,8 +2,8 @@
 // It shares the pages of librecapi.so and calls its shared functions (recapi.h) and entry points.
 // The plain rules it applies:
 // - A document is a file of this stand-in's own format: "RECDOC1" and a zero byte, the page
-//   count, then each page (its three images, user and OCR zones, letters, their strings, and the
-//   found-text marks of its letters). Create writes the empty document (DOCOPEN_NEW refuses an
+//   count, then each page (its three images, user and OCR zones, letters, their strings, its
+//   form template's name and attributes, and the found-text marks of its letters). Create writes the empty document (DOCOPEN_NEW refuses an
 //   existing file with IMF_FILE_ERR); insert, update, delete and move change the open document in
 //   memory; RecSaveDoc writes it to the file given (or to its own file when none is given);
 //   RecCloseDoc writes nothing. Insert and update store a copy of the caller's page; RecGetPage
@@ -23,8 +23,9 @@
 //   given (-1 for the last one) for the earliest place where a word of the list matches;
 //   FTF_MATCHCASE compares case, FTF_WHOLEWORD wants no letter or digit just outside the match.
 //   A found text's position and length count letters (the spaces and line ends the text adds are
-//   not letters); its box is that of its letters. wordEnvLen is not used. The next search starts
-//   after the found text. RecProcessText sets or clears its FindTextAction marks on the found
+//   not letters); its box is that of its letters. wordEnvLen is not used. RecFindTextFirst hands
+//   out the search handle (for RecFindTextClose) even when it finds nothing (APIP_NOMORE_WARN);
+//   the next search starts after the found text. RecProcessText sets or clears its FindTextAction marks on the found
 //   letters; RecRedactText marks them for redaction (and gives back their box);
 //   RecExecuteRedaction whitens the boxes of the marked letters in every image of their page and
 //   drops those letters.
