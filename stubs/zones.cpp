@@ -34,7 +34,8 @@
 //   without one).
 //
 // Form template library: a UTF-8 text file, one item a line as `keyword value`; blank lines and
-// lines starting with '#' are skipped. An unknown keyword or a bad number is a format error.
+// lines starting with '#' are skipped. An unknown keyword, a line before the first template or a
+// bad number is a format error.
 //   template NAME            starts a template; NAME (the rest of the line) is its full name
 //   path FORMPATH            the form file the template was made from
 //   page N                   its page in that form
@@ -43,7 +44,7 @@
 //   field NAME               the zone's form field name
 //   anchor TEXT              the zone's anchor text (the zone is an anchor)
 //   regexp EXPR              the zone's regular expression
-//   refs I ...               indexes of the template's zones the zone takes as reference anchors
+//   refs I ...               the zone's reference anchors: 1, 2 or 4 other zones of the template
 //   attr KEY=VALUE           an attribute of the zone above, or of the template before any zone
 //   verified                 the zone's user state: its text was checked by the template's user
 // Finding a template for a page takes, among the given templates of the form path and pages
@@ -402,6 +403,17 @@ namespace
         }
         d = {sum.cx / (int32_t)z.refAnchors.size(), sum.cy / (int32_t)z.refAnchors.size()};
         return ok();
+    }
+
+    // A count and array of cells (table or comb) that a caller hands in: none empty.
+    template <class Cell> bool cellsOk(const Cell* cells, int32_t n)
+    {
+        if (n < 0 || (n > 0 && !cells))
+            return false;
+        for (int32_t i = 0; i < n; ++i)
+            if (!validRect(cells[i].rectBBox))
+                return false;
+        return true;
     }
 
     // The table zone at xZone (user or OCR).
@@ -927,11 +939,8 @@ RECAPI RECERR_T kRecSetCombCells(void* hPage, int32_t iiImg, int32_t xZone, cons
     Zone* z = zoneAt(hPage, xZone, false, rc);
     if (!z)
         return rc;
-    if (nCells < 0 || (nCells > 0 && !pCells))
-        return setErr(RECERR::API_PARAMETER_ERR, "no cells");
-    for (int32_t i = 0; i < nCells; ++i)
-        if (!validRect(pCells[i].rectBBox))
-            return setErr(RECERR::API_PARAMETER_ERR, "an empty cell");
+    if (!cellsOk(pCells, nCells))
+        return setErr(RECERR::API_PARAMETER_ERR, "no cells or an empty cell");
     z->combCells.assign(pCells, pCells + nCells);
     return ok();
 }
@@ -970,13 +979,11 @@ RECAPI RECERR_T kRecSetCells(void* hPage, int32_t iiImg, int32_t xZone, const CE
     Zone* z = tableAt(hPage, xZone, false, rc);
     if (!z)
         return rc;
-    if (nCells < 0 || (nCells > 0 && !pCells))
-        return setErr(RECERR::API_PARAMETER_ERR, "no cells");
+    if (!cellsOk(pCells, nCells))
+        return setErr(RECERR::API_PARAMETER_ERR, "no cells or an empty cell");
     std::vector<CELL_INFO> cells(pCells, pCells + nCells);
     for (size_t i = 0; i < cells.size(); ++i)
     {
-        if (!validRect(cells[i].rectBBox))
-            return setErr(RECERR::API_PARAMETER_ERR, "an empty cell");
         for (size_t j = 0; j < i; ++j)
             if (intersects(cells[i].rectBBox, cells[j].rectBBox))
                 return setErr(RECERR::API_PARAMETER_ERR, "two cells overlap");
