@@ -777,7 +777,7 @@ RECERR_T readImageFile(const std::string& path, std::vector<Img>& pages, int32_t
         return setErr(RECERR::IMF_FILE_ERR, "cannot read the image file");
     bool bmp = d.size() >= 2 && d[0] == 'B' && d[1] == 'M';
     bool tiff = d.size() >= 8 && ((d[0] == 'I' && d[1] == 'I' && d[2] == 42 && d[3] == 0) || (d[0] == 'M' && d[1] == 'M' && d[2] == 0 && d[3] == 42));
-    if (format)
+    if (format && (bmp || tiff))
         *format = bmp ? IMF_FORMAT::BMP_UNCOMPRESSED : IMF_FORMAT::TIFF_UNCOMPRESSED;
     if (bmp)
     {
