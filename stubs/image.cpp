@@ -260,11 +260,6 @@ namespace
         return d;
     }
 
-    Img crop(const Img& src, const RECT& r)
-    {
-        return stretch(src, r, r.right - r.left, r.bottom - r.top, IMG_STRETCHMODE::STRETCH_DELETE);
-    }
-
     Img rotate(const Img& s, int32_t rot)
     {
         bool turn = rot == IMG_ROTATE::ROT_RIGHT || rot == IMG_ROTATE::ROT_LEFT;
