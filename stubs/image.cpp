@@ -260,11 +260,6 @@ namespace
         return d;
     }
 
-    Img crop(const Img& src, const RECT& r)
-    {
-        return stretch(src, r, r.right - r.left, r.bottom - r.top, IMG_STRETCHMODE::STRETCH_DELETE);
-    }
-
     Img rotate(const Img& s, int32_t rot)
     {
         bool turn = rot == IMG_ROTATE::ROT_RIGHT || rot == IMG_ROTATE::ROT_LEFT;
@@ -777,7 +772,7 @@ RECERR_T readImageFile(const std::string& path, std::vector<Img>& pages, int32_t
         return setErr(RECERR::IMF_FILE_ERR, "cannot read the image file");
     bool bmp = d.size() >= 2 && d[0] == 'B' && d[1] == 'M';
     bool tiff = d.size() >= 8 && ((d[0] == 'I' && d[1] == 'I' && d[2] == 42 && d[3] == 0) || (d[0] == 'M' && d[1] == 'M' && d[2] == 0 && d[3] == 42));
-    if (format)
+    if (format && (bmp || tiff))
         *format = bmp ? IMF_FORMAT::BMP_UNCOMPRESSED : IMF_FORMAT::TIFF_UNCOMPRESSED;
     if (bmp)
     {
