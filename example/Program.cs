@@ -88,7 +88,7 @@ namespace Example
             }
             string zoneText;
             Step("kRecGetOCRZoneText", RecAPI.kRecGetOCRZoneText(sid, page, 0, out zoneText));
-            Console.WriteLine("zone text: " + zoneText);
+            Console.WriteLine("zone text: " + zoneText.TrimEnd());
 
             Settings.Base.TimeOut = 120;
             Console.WriteLine("Settings.Base.TimeOut: " + Settings.Base.TimeOut);

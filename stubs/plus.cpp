@@ -195,7 +195,7 @@ namespace
         }
         io.vec(p.letters), io.vec(d.marks), io.vec(p.letterPalette), io.vec(p.languages);
         io.str(p.choices), io.str(p.suggestions), io.str(p.fontFaces), io.str(p.formTemplate);
-        io.pod(p.recognized), io.pod(p.morFaxed), io.pod(p.xform);
+        io.pod(p.recognized), io.pod(p.xform);
     }
 
     RECERR_T saveDoc(const Doc& doc, const std::string& path)

@@ -375,7 +375,6 @@ struct Page
     std::u16string formTemplate;
     std::vector<std::pair<std::u16string, std::u16string>> templateAttrs;
     bool recognized = false;
-    bool morFaxed = false;
     // Projective map of original-image points to current-image points, row-major 3x3, and the
     // lines and frames the last line removal found (stubs/image.cpp).
     double xform[9] = {1, 0, 0, 0, 1, 0, 0, 0, 1};
