@@ -496,6 +496,10 @@ namespace OmniPageCSDK.ArgTypes
         /// The DefaultFillingMethod setting applies.
         /// </summary>
         FM_DEFAULT = 0,
+        /// <summary>
+        /// Handwritten (handprint) text.
+        /// </summary>
+        FM_HANDPRINT = 10,
     }
 
     /// <summary>
@@ -540,6 +544,18 @@ namespace OmniPageCSDK.ArgTypes
         /// Data Matrix.
         /// </summary>
         DATAMATRIX = 8,
+        /// <summary>
+        /// Pharmacode; not told apart in automatic detection.
+        /// </summary>
+        PHARMACODE = 20,
+        /// <summary>
+        /// Two-digit UPC extension; cannot be enabled without UPCA.
+        /// </summary>
+        UPC_EXT2 = 37,
+        /// <summary>
+        /// Five-digit UPC extension; cannot be enabled without UPCA.
+        /// </summary>
+        UPC_EXT5 = 38,
         /// <summary>
         /// Number of bar code types; not a type.
         /// </summary>
@@ -734,6 +750,14 @@ namespace OmniPageCSDK.ArgTypes
         /// </summary>
         LANG_DUT = 6,
         /// <summary>
+        /// Polish.
+        /// </summary>
+        LANG_POL = 7,
+        /// <summary>
+        /// Russian.
+        /// </summary>
+        LANG_RUS = 8,
+        /// <summary>
         /// Number of languages; not a language.
         /// </summary>
         CURRENT_LANGUAGE = 127,
@@ -774,6 +798,14 @@ namespace OmniPageCSDK.ArgTypes
     /// </summary>
     public enum OUTCODEPAGETYPE : int
     {
+        /// <summary>
+        /// One byte a character.
+        /// </summary>
+        OCP_SINGLEBYTE = 0,
+        /// <summary>
+        /// One or more bytes a character.
+        /// </summary>
+        OCP_MULTIBYTE = 1,
     }
 
     #endregion
@@ -1799,7 +1831,13 @@ namespace OmniPageCSDK.ArgTypes
     [StructLayout(LayoutKind.Sequential)]
     public class CLASSIFY_INFO
     {
+        /// <summary>
+        /// The document class.
+        /// </summary>
         public IntPtr hClass;
+        /// <summary>
+        /// Share of the class's marker words found, in percent.
+        /// </summary>
         public uint confidence;
     }
 
@@ -1869,7 +1907,8 @@ namespace OmniPageCSDK.ArgTypes
     public struct BAR_INFO
     {
         /// <summary>
-        /// Bit 0 is set for two-dimensional types.
+        /// Bit 0 is set for two-dimensional types, bit 1 for types told apart in automatic
+        /// detection, bit 2 for extensions that cannot be enabled alone.
         /// </summary>
         public uint BarFlags;
         /// <summary>

@@ -436,6 +436,14 @@ namespace OmniPageCSDK.CAPI
         [SuppressUnmanagedCodeSecurity]
         public extern static RECERR kRecSettingCreateUString(out IntPtr created_setting, IntPtr root_of_creation, string symb_name, STSFLAGS flags, [MarshalAs(UnmanagedType.LPWStr)] string def_value);
 
+        [DllImport(RECAPIDLL, EntryPoint = "kRecOpenDCProject", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]
+        [SuppressUnmanagedCodeSecurity]
+        public extern static RECERR kRecOpenDCProject(string pFileName, out IntPtr phDCProject);
+
+        [DllImport(RECAPIDLL, EntryPoint = "kRecCloseDCProject", CallingConvention = CallingConvention.StdCall)]
+        [SuppressUnmanagedCodeSecurity]
+        public extern static RECERR kRecCloseDCProject(IntPtr hDCProject);
+
         [DllImport(RECAPIDLL, EntryPoint = "kRecFree", CallingConvention = CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
         private extern static RECERR _kRecFree(IntPtr p);

@@ -32,6 +32,9 @@ namespace BAR_TYPE {
     constexpr int32_t PDF417 = 6;
     constexpr int32_t QR = 7;
     constexpr int32_t DATAMATRIX = 8;
+    constexpr int32_t PHARMACODE = 20;
+    constexpr int32_t UPC_EXT2 = 37;
+    constexpr int32_t UPC_EXT5 = 38;
     constexpr int32_t BOUNDARIES = 41;
 }
 namespace CHR_FILTER {
@@ -46,6 +49,7 @@ namespace FILLAREA_FLAGS {
 }
 namespace FILLINGMETHOD {
     constexpr int32_t FM_DEFAULT = 0;
+    constexpr int32_t FM_HANDPRINT = 10;
 }
 namespace FindTextAction {
     constexpr int32_t FTA_HIGHLIGHT = 1;
@@ -113,6 +117,8 @@ namespace LANGUAGES {
     constexpr int32_t LANG_SPA = 4;
     constexpr int32_t LANG_POR = 5;
     constexpr int32_t LANG_DUT = 6;
+    constexpr int32_t LANG_POL = 7;
+    constexpr int32_t LANG_RUS = 8;
     constexpr int32_t CURRENT_LANGUAGE = 127;
 }
 namespace LETTERINFO {
@@ -137,6 +143,10 @@ namespace MODULEID {
     constexpr int32_t MID_STSMN = 6;
     constexpr int32_t MID_RSD = 7;
     constexpr int32_t MID_APIP = 8;
+}
+namespace OUTCODEPAGETYPE {
+    constexpr int32_t OCP_SINGLEBYTE = 0;
+    constexpr int32_t OCP_MULTIBYTE = 1;
 }
 namespace OUTPUTLEVEL {
     constexpr int32_t OL_TEXT = 0;
