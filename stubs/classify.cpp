@@ -5,9 +5,11 @@
 // The rule is the one kRecClassifyText's comment gives: the classes are inspected from the last
 // created to the first, and the first whose marker words all occur in the text is the best
 // class (confident; its confidence is 100). Every class gets a CLASSIFY_INFO whose confidence
-// is the share, in percent, of its marker words found in the text. Words are runs of letters and
-// digits, compared case aside (ASCII). A page's text is its letters (pageText); a page of a
-// document file is read as an image file page, recognised, and its text taken the same way.
+// is the share, in percent, of its marker words found in the text; a class without marker words
+// has all of them found (100), so it takes any text that reaches it. Words are runs of letters
+// and digits, compared case aside (ASCII). A page's text is its letters (pageText); a page of a
+// document file is read as batch processing reads it: an image file page (readImageFile),
+// recognised, its text taken the same way (an image file holds no letters).
 #include "recapi.h"
 
 #include <memory>
@@ -77,8 +79,8 @@ namespace
             for (const std::string& w : c.words)
                 n += inText.count(w);
             out[i].hClass = p->classes[i].get();
-            out[i].confidence = c.words.empty() ? 0 : (uint32_t)(n * 100 / c.words.size());
-            if (!bestClass && !c.words.empty() && n == c.words.size())
+            out[i].confidence = c.words.empty() ? 100 : (uint32_t)(n * 100 / c.words.size());
+            if (!bestClass && n == c.words.size())
                 bestClass = out[i].hClass;
         }
         if (best)

@@ -126,6 +126,21 @@ namespace
         }
     }
 
+    // Copies the n flags of the array setting name of sid to out.
+    RECERR_T getFlags(int32_t sid, const char* name, int32_t n, int32_t* out)
+    {
+        std::vector<int32_t> v = stsGetIntArray(sid, name);
+        if (!out || v.size() != (size_t)n)
+            return setErr(RECERR::API_PARAMETER_ERR, "bad session or array");
+        std::copy(v.begin(), v.end(), out);
+        return ok();
+    }
+
+    RECERR_T setFlags(int32_t sid, const char* name, const std::vector<int32_t>& v)
+    {
+        return stsSetIntArray(sid, name, v) ? ok() : setErr(RECERR::API_PARAMETER_ERR, "bad session");
+    }
+
     std::string lower(std::string s)
     {
         for (char& c : s)
@@ -339,19 +354,13 @@ RECAPI RECERR_T kRecSetLanguages(int32_t sid, const int32_t* pLanguages)
     std::vector<int32_t> v(NLANG);
     for (int32_t i = 0; i < NLANG; ++i)
         v[i] = pLanguages[i] ? LANG_ENA::LANG_ENABLED : LANG_ENA::LANG_DISABLED;
-    if (!stsSetIntArray(sid, "Kernel.Languages", v))
-        return setErr(RECERR::API_PARAMETER_ERR, "bad session");
-    return ok();
+    return setFlags(sid, "Kernel.Languages", v);
 }
 
 RECAPI RECERR_T kRecGetLanguages(int32_t sid, int32_t* pLanguages)
 {
     std::lock_guard<std::mutex> g(lock);
-    std::vector<int32_t> v = stsGetIntArray(sid, "Kernel.Languages");
-    if (!pLanguages || v.size() != (size_t)NLANG)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad session or array");
-    std::copy(v.begin(), v.end(), pLanguages);
-    return ok();
+    return getFlags(sid, "Kernel.Languages", NLANG, pLanguages);
 }
 
 RECAPI RECERR_T kRecGetPageLanguages(void* hPage, int32_t* pLanguages)
@@ -808,30 +817,22 @@ RECAPI RECERR_T kRecSetBarTypes(int32_t sid, const int32_t* pBarEna)
         return setErr(RECERR::API_PARAMETER_ERR, "no bar types");
     std::vector<int32_t> v(NBAR);
     checkBars(pBarEna, v.data(), nullptr);
-    if (!stsSetIntArray(sid, "Kernel.OcrMgr.BarTypes", v))
-        return setErr(RECERR::API_PARAMETER_ERR, "bad session");
-    return ok();
+    return setFlags(sid, "Kernel.OcrMgr.BarTypes", v);
 }
 
 RECAPI RECERR_T kRecGetBarTypes(int32_t sid, int32_t* pBarEna)
 {
     std::lock_guard<std::mutex> g(lock);
-    std::vector<int32_t> v = stsGetIntArray(sid, "Kernel.OcrMgr.BarTypes");
-    if (!pBarEna || v.size() != (size_t)NBAR)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad session or array");
-    std::copy(v.begin(), v.end(), pBarEna);
-    return ok();
+    return getFlags(sid, "Kernel.OcrMgr.BarTypes", NBAR, pBarEna);
 }
 
 RECAPI RECERR_T kRecGetAutoBarTypes(int32_t sid, int32_t* pBarEna)
 {
     std::lock_guard<std::mutex> g(lock);
-    std::vector<int32_t> v = stsGetIntArray(sid, "Kernel.OcrMgr.BarTypes");
-    if (!pBarEna || v.size() != (size_t)NBAR)
-        return setErr(RECERR::API_PARAMETER_ERR, "bad session or array");
-    for (int32_t i = 0; i < NBAR; ++i)
-        pBarEna[i] = v[i] && (bars[i].flags & BARF_AUTO) ? BAR_ENA::BAR_ENABLED : BAR_ENA::BAR_DISABLED;
-    return ok();
+    RECERR_T rc = getFlags(sid, "Kernel.OcrMgr.BarTypes", NBAR, pBarEna);
+    for (int32_t i = 0; rc >= 0 && i < NBAR; ++i)
+        pBarEna[i] = pBarEna[i] && (bars[i].flags & BARF_AUTO) ? BAR_ENA::BAR_ENABLED : BAR_ENA::BAR_DISABLED;
+    return rc;
 }
 
 RECAPI RECERR_T kRecSetZoneBarTypes(void* hPage, int32_t nZone, const int32_t* pBarEna, BOOL32 BarBinary)

@@ -351,6 +351,7 @@ RECERR_T recognizePage(int32_t sid, Page* page)
             monitor = monitors[sid];
     }
     page->ocrZones = page->zones;
+    page->languages = stsGetIntArray(sid, "Kernel.Languages");
     if (page->ocrZones.empty())
     {
         const Img& im = workImg(page);

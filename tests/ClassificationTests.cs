@@ -12,13 +12,15 @@ namespace CAPI.Tests
     /// </summary>
     public class ClassificationTests
     {
+        private const string Project = "# test project\nInvoice: invoice total\nReminder: invoice overdue\n";
+
         /// <summary>
-        /// Opens a project of two classes: Reminder, created last, is inspected first.
+        /// Opens a project of the classes given; the one created last is inspected first.
         /// </summary>
-        private static IntPtr OpenProject(string dir)
+        private static IntPtr OpenProject(string dir, string classes = Project)
         {
             string file = Path.Combine(dir, "project.txt");
-            File.WriteAllText(file, "# test project\nInvoice: invoice total\nReminder: invoice overdue\n");
+            File.WriteAllText(file, classes);
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecOpenDCProject(file, out IntPtr project));
             return project;
         }
@@ -94,6 +96,31 @@ namespace CAPI.Tests
             Assert.Equal(new[] { 100u, 50u }, infos.Select(i => i.confidence));
 
             RecAPI.kRecFreeImg(page);
+            RecAPI.kRecCloseDCProject(project);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ClassifyDocument_PageOfAnImageFile_BestClassName()
+        {
+            Engine.Start();
+            string dir = TempDir();
+            // An image file holds no letters: only the class without marker words takes its page.
+            IntPtr project = OpenProject(dir, "Other:\n" + Project);
+            IntPtr page = LanguageTests.NewPage(0, 8, 8, new byte[64]);
+            string file = Path.Combine(dir, "page.bmp");
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgAreaF(0, file, IMF_FORMAT.BMP_UNCOMPRESSED, page, IMAGEINDEX.II_CURRENT, false));
+            RecAPI.kRecFreeImg(page);
+
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecClassifyDocument(0, project, file, 0,
+                out IntPtr best, out uint confidence, out CLASSIFY_INFO[] infos, out bool confident));
+            Assert.Equal(("Other", 100u, true), (ClassName(best), confidence, confident));
+            Assert.Equal(new[] { 100u, 0u, 0u }, infos.Select(i => i.confidence));
+            Assert.Equal(RECERR.API_INDEX_ERR, RecAPI.kRecClassifyDocument(0, project, file, 1,
+                out best, out confidence, out infos, out confident));
+            Assert.Equal(RECERR.IMF_FILE_ERR, RecAPI.kRecClassifyDocument(0, project, Path.Combine(dir, "none.bmp"), 0,
+                out best, out confidence, out infos, out confident));
+
             RecAPI.kRecCloseDCProject(project);
             Directory.Delete(dir, true);
         }
