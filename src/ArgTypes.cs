@@ -501,9 +501,17 @@ namespace OmniPageCSDK.ArgTypes
         /// </summary>
         FM_DEFAULT = 0,
         /// <summary>
+        /// Machine print.
+        /// </summary>
+        FM_OMNIFONT = 1,
+        /// <summary>
+        /// Dot-matrix print: letters made of separate dots.
+        /// </summary>
+        FM_DRAFTDOT = 2,
+        /// <summary>
         /// Handwritten (handprint) text.
         /// </summary>
-        FM_HANDPRINT = 10,
+        FM_HANDPRINT = 3,
     }
 
     /// <summary>
