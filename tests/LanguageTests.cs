@@ -49,6 +49,14 @@ namespace CAPI.Tests
             return Enumerable.Range(0, flags.Length).Where(i => flags[i]).ToArray();
         }
 
+        /// <summary>
+        /// The enabled bar types, by name, comma separated.
+        /// </summary>
+        private static string Names(BAR_ENA[] bars)
+        {
+            return string.Join(",", Enabled(bars).Select(t => ((BAR_TYPE)t).ToString()));
+        }
+
         private static BAR_ENA[] Bars(params BAR_TYPE[] on)
         {
             BAR_ENA[] bars = new BAR_ENA[(int)BAR_TYPE.BOUNDARIES];
@@ -290,14 +298,14 @@ namespace CAPI.Tests
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecSetZoneBarTypes(page, 1, Bars(BAR_TYPE.NONE, BAR_TYPE.EAN13), true));
 
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetZoneBarTypes(s.SID, page, 0, out got, out bool binary, out bool zoneLevel));
-                Assert.Equal((Ids(BAR_TYPE.NONE, BAR_TYPE.QR), false, false), (Enabled(got), binary, zoneLevel));
+                Assert.Equal(("NONE,QR", false, false), (Names(got), binary, zoneLevel));
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetZoneBarTypes(s.SID, page, 1, out got, out binary, out zoneLevel));
-                Assert.Equal((Ids(BAR_TYPE.NONE, BAR_TYPE.EAN13), true, true), (Enabled(got), binary, zoneLevel));
+                Assert.Equal(("NONE,EAN13", true, true), (Names(got), binary, zoneLevel));
                 Assert.Equal(RECERR.API_INDEX_ERR, RecAPI.kRecGetZoneBarTypes(s.SID, page, 2, out got, out binary, out zoneLevel));
 
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(s.SID, page));
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetOCRZoneBarTypes(s.SID, page, 1, out got, out binary, out zoneLevel));
-                Assert.Equal((Ids(BAR_TYPE.NONE, BAR_TYPE.EAN13), true, true), (Enabled(got), binary, zoneLevel));
+                Assert.Equal(("NONE,EAN13", true, true), (Names(got), binary, zoneLevel));
                 RecAPI.kRecFreeImg(page);
             }
         }
