@@ -67,11 +67,6 @@ namespace CAPI.Tests
             return bars;
         }
 
-        private static int[] Ids(params BAR_TYPE[] types)
-        {
-            return types.Select(t => (int)t).ToArray();
-        }
-
         [Fact]
         public void Languages_SetAndGetThroughCallsAndSettings_PageKeepsItsLanguages()
         {
@@ -279,13 +274,12 @@ namespace CAPI.Tests
             {
                 // NONE stays on, and the lone UPC extension brings UPCA with it.
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecSetBarTypes(s.SID, Bars(BAR_TYPE.CODE39, BAR_TYPE.PHARMACODE, BAR_TYPE.UPC_EXT5)));
-                int[] expected = Ids(BAR_TYPE.NONE, BAR_TYPE.CODE39, BAR_TYPE.UPCA, BAR_TYPE.PHARMACODE, BAR_TYPE.UPC_EXT5);
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetBarTypes(s.SID, out BAR_ENA[] got));
-                Assert.Equal(expected, Enabled(got));
-                Assert.Equal(expected, Enabled(s.BarTypes));
+                Assert.Equal("NONE,CODE39,UPCA,PHARMACODE,UPC_EXT5", Names(got));
+                Assert.Equal(Enabled(got), Enabled(s.BarTypes));
 
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetAutoBarTypes(s.SID, out BAR_ENA[] auto));
-                Assert.Equal(Ids(BAR_TYPE.NONE, BAR_TYPE.CODE39, BAR_TYPE.UPCA), Enabled(auto));
+                Assert.Equal("NONE,CODE39,UPCA", Names(auto));
 
                 s.BarTypes = Bars(BAR_TYPE.NONE, BAR_TYPE.QR).Select(b => b != 0).ToArray();
                 IntPtr page = NewPage(s.SID, 16, 8, new byte[128]);
@@ -331,14 +325,14 @@ namespace CAPI.Tests
             Engine.Start();
             BAR_ENA[] output = new BAR_ENA[(int)BAR_TYPE.BOUNDARIES];
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecCheckBarTypes(0, Bars(BAR_TYPE.UPC_EXT2), output, null));
-            Assert.Equal(Ids(BAR_TYPE.NONE, BAR_TYPE.UPCA, BAR_TYPE.UPC_EXT2), Enabled(output));
+            Assert.Equal("NONE,UPCA,UPC_EXT2", Names(output));
 
             // UPCA turned off under an extension that was on: UPCA stays on.
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecCheckBarTypes(0, Bars(BAR_TYPE.NONE, BAR_TYPE.UPC_EXT5), output, Bars(BAR_TYPE.NONE, BAR_TYPE.UPCA, BAR_TYPE.UPC_EXT5)));
-            Assert.Equal(Ids(BAR_TYPE.NONE, BAR_TYPE.UPCA, BAR_TYPE.UPC_EXT5), Enabled(output));
+            Assert.Equal("NONE,UPCA,UPC_EXT5", Names(output));
             // An extension turned on without UPCA stays off; nothing else is switched on.
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecCheckBarTypes(0, Bars(BAR_TYPE.CODE128, BAR_TYPE.UPC_EXT2), output, Bars(BAR_TYPE.NONE)));
-            Assert.Equal(Ids(BAR_TYPE.NONE, BAR_TYPE.CODE128), Enabled(output));
+            Assert.Equal("NONE,CODE128", Names(output));
         }
 
         [Fact]
