@@ -769,6 +769,11 @@ Img blankImg(int32_t w, int32_t h, int32_t bpp, int32_t dpix, int32_t dpiy)
     return im;
 }
 
+Img cropImg(const Img& src, const RECT& r)
+{
+    return crop(src, r);
+}
+
 RECERR_T readImageFile(const std::string& path, std::vector<Img>& pages, int32_t* format)
 {
     std::vector<uint8_t> d;

@@ -316,27 +316,6 @@ namespace
         return ok();
     }
 
-    // The part of img inside r (already clipped to it).
-    Img cropImg(const Img& img, const RECT& r)
-    {
-        Img out = img;
-        out.w = r.right - r.left;
-        out.h = r.bottom - r.top;
-        out.px.assign((size_t)out.stride() * out.h, 0);
-        for (int32_t y = 0; y < out.h; ++y)
-        {
-            const uint8_t* src = &img.px[(size_t)(y + r.top) * img.stride()];
-            uint8_t* dst = &out.px[(size_t)y * out.stride()];
-            if (img.bpp % 8 == 0)
-                memcpy(dst, src + (size_t)r.left * img.bpp / 8, (size_t)out.w * img.bpp / 8);
-            else
-                for (int32_t x = 0; x < out.w; ++x)
-                    if (src[(x + r.left) / 8] & (0x80 >> ((x + r.left) % 8)))
-                        dst[x / 8] |= (uint8_t)(0x80 >> (x % 8));
-        }
-        return out;
-    }
-
     bool clipRect(const Img& img, const RECT* in, RECT& r)
     {
         r = { std::max(in->left, 0), std::max(in->top, 0), std::min(in->right, img.w), std::min(in->bottom, img.h) };

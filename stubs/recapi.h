@@ -442,6 +442,8 @@ RECAPI RECERR_T kRecFree(void* p);
 RECERR_T readImageFile(const std::string& path, std::vector<Img>& pages, int32_t* format = nullptr);
 RECERR_T writeImageFile(const std::string& path, const Img& img, int32_t format, bool append);
 Img blankImg(int32_t w, int32_t h, int32_t bpp, int32_t dpix, int32_t dpiy);
+// The area r of src (r inside src), same format and resolution.
+Img cropImg(const Img& src, const RECT& r);
 
 // File access through the IO-stream handler when one is set (stubs/recog.cpp), else stdio.
 bool fileRead(const std::string& path, std::vector<uint8_t>& data);
