@@ -27,11 +27,14 @@
 //   an extension left alone; with one nothing is switched automatically: a change the rules
 //   refuse is undone (UPCA turned off under an extension that was on stays on, an extension
 //   turned on without UPCA stays off). Setting bar types applies the rule without a previous
-//   state. Automatic bar types are the enabled ones
-//   the stand-in tells apart (BARF_AUTO). A zone with its own bar types (Zone::barEna) uses those.
+//   state. Automatic bar types are the enabled ones the stand-in tells apart (BARF_AUTO). A zone
+//   with its own bar types (Zone::barEna) uses those, else the session's.
+// - The per-session code page, vertical dictionaries and user dictionary live in this file, not in
+//   the settings tree: a new collection starts without them.
 // - Handwriting: kRecSetHnrParams writes the Kernel.Ocr.HNR settings. Locating handwriting
-//   marks the user zone that holds the rectangle's centre as handprint (a new zone of the
-//   rectangle when none does); a handwriting page is a new page of the rectangle's pixels.
+//   marks the user zone that holds the rectangle's centre as handprint (FM_HANDPRINT; a new zone
+//   of the rectangle when none does); a handwriting page is a new page of the rectangle's pixels.
+//   The modes of both calls are not used.
 #include "recapi.h"
 
 #include <iconv.h>
