@@ -32,6 +32,9 @@ namespace BAR_TYPE {
     constexpr int32_t PDF417 = 6;
     constexpr int32_t QR = 7;
     constexpr int32_t DATAMATRIX = 8;
+    constexpr int32_t PHARMACODE = 20;
+    constexpr int32_t UPC_EXT2 = 37;
+    constexpr int32_t UPC_EXT5 = 38;
     constexpr int32_t BOUNDARIES = 41;
 }
 namespace CHR_FILTER {
@@ -48,6 +51,7 @@ namespace FILLINGMETHOD {
     constexpr int32_t FM_DEFAULT = 0;
     constexpr int32_t FM_OMNIFONT = 1;
     constexpr int32_t FM_DRAFTDOT = 2;
+    constexpr int32_t FM_HANDPRINT = 3;
 }
 namespace FindTextAction {
     constexpr int32_t FTA_HIGHLIGHT = 1;
@@ -115,6 +119,8 @@ namespace LANGUAGES {
     constexpr int32_t LANG_SPA = 4;
     constexpr int32_t LANG_POR = 5;
     constexpr int32_t LANG_DUT = 6;
+    constexpr int32_t LANG_POL = 7;
+    constexpr int32_t LANG_RUS = 8;
     constexpr int32_t CURRENT_LANGUAGE = 127;
 }
 namespace LETTERINFO {
@@ -139,6 +145,10 @@ namespace MODULEID {
     constexpr int32_t MID_STSMN = 6;
     constexpr int32_t MID_RSD = 7;
     constexpr int32_t MID_APIP = 8;
+}
+namespace OUTCODEPAGETYPE {
+    constexpr int32_t OCP_SINGLEBYTE = 0;
+    constexpr int32_t OCP_MULTIBYTE = 1;
 }
 namespace OUTPUTLEVEL {
     constexpr int32_t OL_TEXT = 0;
@@ -432,6 +442,8 @@ RECAPI RECERR_T kRecFree(void* p);
 RECERR_T readImageFile(const std::string& path, std::vector<Img>& pages, int32_t* format = nullptr);
 RECERR_T writeImageFile(const std::string& path, const Img& img, int32_t format, bool append);
 Img blankImg(int32_t w, int32_t h, int32_t bpp, int32_t dpix, int32_t dpiy);
+// The area r of src (r inside src), same format and resolution.
+Img cropImg(const Img& src, const RECT& r);
 
 // File access through the IO-stream handler when one is set (stubs/recog.cpp), else stdio.
 bool fileRead(const std::string& path, std::vector<uint8_t>& data);
