@@ -766,7 +766,7 @@ Img blankImg(int32_t w, int32_t h, int32_t bpp, int32_t dpix, int32_t dpiy)
 
 Img cropImg(const Img& src, const RECT& r)
 {
-    return crop(src, r);
+    return stretch(src, r, r.right - r.left, r.bottom - r.top, IMG_STRETCHMODE::STRETCH_DELETE);
 }
 
 RECERR_T readImageFile(const std::string& path, std::vector<Img>& pages, int32_t* format)
