@@ -35,12 +35,7 @@ namespace CAPI.Tests
             int w = Math.Max(LetterWidth * text.Length, 8), h = 16;
             byte[] px = new byte[w * h];
             Array.Fill(px, grey);
-            IntPtr buf = Marshal.AllocHGlobal(px.Length);
-            Marshal.Copy(px, 0, buf, px.Length);
-            var info = new IMG_INFO { Size = new SIZE(w, h), DPI = new SIZE(300, 300), BitsPerPixel = 8, BytesPerLine = (uint)w };
-            IntPtr hPage;
-            Assert.Equal(RECERR.REC_OK, RecAPI.kRecLoadImgM(0, buf, info, out hPage));
-            Marshal.FreeHGlobal(buf);
+            IntPtr hPage = Engine.LoadPage(0, w, h, 8, w, px);
             var letters = new System.Collections.Generic.List<LETTER>();
             for (int i = 0; i < text.Length; i++)
                 if (text[i] != ' ')

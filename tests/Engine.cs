@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using OmniPageCSDK.ArgTypes;
 using OmniPageCSDK.CAPI;
 using Xunit;
@@ -20,6 +22,24 @@ namespace CAPI.Tests
             {
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecInit("Tests", "CAPI.Tests"));
                 started = true;
+            }
+        }
+
+        /// <summary>
+        /// A page loaded with kRecLoadImgM from the rows of px, bpl bytes each.
+        /// </summary>
+        public static IntPtr LoadPage(int sid, int w, int h, int bpp, int bpl, byte[] px)
+        {
+            IMG_INFO info = new IMG_INFO { Size = new SIZE(w, h), DPI = new SIZE(300, 300), BitsPerPixel = (ushort)bpp, BytesPerLine = (uint)bpl };
+            GCHandle pin = GCHandle.Alloc(px, GCHandleType.Pinned);
+            try
+            {
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecLoadImgM(sid, pin.AddrOfPinnedObject(), info, out IntPtr page));
+                return page;
+            }
+            finally
+            {
+                pin.Free();
             }
         }
     }

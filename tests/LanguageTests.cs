@@ -21,17 +21,7 @@ namespace CAPI.Tests
         /// </summary>
         internal static IntPtr NewPage(int sid, int w, int h, byte[] grey)
         {
-            IMG_INFO info = new IMG_INFO { Size = new SIZE(w, h), DPI = new SIZE(300, 300), BitsPerPixel = 8, BytesPerLine = (uint)w };
-            GCHandle pin = GCHandle.Alloc(grey, GCHandleType.Pinned);
-            try
-            {
-                Assert.Equal(RECERR.REC_OK, RecAPI.kRecLoadImgM(sid, pin.AddrOfPinnedObject(), info, out IntPtr page));
-                return page;
-            }
-            finally
-            {
-                pin.Free();
-            }
+            return Engine.LoadPage(sid, w, h, 8, w, grey);
         }
 
         private static RECT Rect(int left, int top, int right, int bottom)

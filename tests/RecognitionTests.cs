@@ -22,17 +22,7 @@ namespace CAPI.Tests
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
                     px[y * stride + x * 3] = px[y * stride + x * 3 + 1] = px[y * stride + x * 3 + 2] = (byte)(x < w / 2 ? 40 : 200);
-            IMG_INFO info = new IMG_INFO { Size = new SIZE(w, h), DPI = new SIZE(300, 300), BitsPerPixel = 24, BytesPerLine = (uint)stride };
-            GCHandle pin = GCHandle.Alloc(px, GCHandleType.Pinned);
-            try
-            {
-                Assert.Equal(RECERR.REC_OK, RecAPI.kRecLoadImgM(sid, pin.AddrOfPinnedObject(), info, out IntPtr page));
-                return page;
-            }
-            finally
-            {
-                pin.Free();
-            }
+            return Engine.LoadPage(sid, w, h, 24, stride, px);
         }
 
         static LETTER L(char code, int x, LETTERINFO info = LETTERINFO.LI_NONE, uint color = 0, int size = 12, uint err = 0)
