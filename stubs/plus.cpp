@@ -646,10 +646,9 @@ RECAPI RECERR_T RecGetPageStatistics(int32_t sid, void* hDoc, int32_t iPage, STA
     if (!inRange(doc, iPage))
         return setErr(RECERR::API_INDEX_ERR, "page index out of range");
     const Page& p = doc->pages[iPage].page;
-    char16_t rejectedCode = (char16_t)stsGetInt(sid, "Kernel.Chr.Rejected", 0xFFFD);
     int32_t rejected = 0;
     for (const LETTER& l : p.letters)
-        rejected += (l.err & 0x7F) > 63 || l.code == rejectedCode;
+        rejected += isRejected(sid, l);
     *stat = STATISTIC { 1, (int32_t)(p.recognized ? p.ocrZones.size() : p.zones.size()),
         (int32_t)p.letters.size(), rejected, 0 };
     return ok();

@@ -342,6 +342,11 @@ RECAPI RECERR_T kRecSetIOStreamCB(const IOSTREAM_CB* api)
     return ok();
 }
 
+bool isRejected(int32_t sid, const LETTER& l)
+{
+    return (int32_t)(l.err & RE_ERROR_LEVEL_MASK) > REJECT_LEVEL || l.code == (char16_t)stsGetInt(sid, "Kernel.Chr.Rejected", 0xFFFD);
+}
+
 RECERR_T recognizePage(int32_t sid, Page* page)
 {
     auto start = std::chrono::steady_clock::now();
@@ -365,7 +370,6 @@ RECERR_T recognizePage(int32_t sid, Page* page)
     if (monitor.fn && monitor.fn(0, monitor.context) != 0)
         return setErr(RECERR::API_ERROR_ERR, "stopped by the progress monitor");
 
-    char16_t rejectedCode = (char16_t)stsGetInt(sid, "Kernel.Chr.Rejected", 0xFFFD);
     std::map<int32_t, uint32_t> faces;
     page->choices.clear();
     page->suggestions.clear();
@@ -386,7 +390,7 @@ RECERR_T recognizePage(int32_t sid, Page* page)
             page->fontFaces += toU16(std::to_string(l.fontSize) + "pt") + u'\0';
         }
         l.ndxFontFace = faces[l.fontSize];
-        nRejected += (int32_t)(l.err & RE_ERROR_LEVEL_MASK) > REJECT_LEVEL || l.code == rejectedCode;
+        nRejected += isRejected(sid, l);
     }
     for (size_t i = 0; i < page->ocrZones.size(); ++i)
     {
