@@ -8,8 +8,8 @@
 // is the share, in percent, of its marker words found in the text; a class without marker words
 // has all of them found (100), so it takes any text that reaches it. Words are runs of letters
 // and digits, compared case aside (ASCII). A page's text is its letters (pageText); a page of a
-// document file is read as batch processing reads it: an image file page (readImageFile),
-// recognised, its text taken the same way (an image file holds no letters).
+// document file is read as batch processing reads it: an image file page (readImageFile) with
+// the letters the file holds (stubs/image.cpp), recognised, its text taken the same way.
 #include "recapi.h"
 
 #include <memory>
@@ -166,6 +166,7 @@ RECAPI RECERR_T kRecClassifyDocument(int32_t sid, void* hDCProject, const char* 
         return setErr(RECERR::API_INDEX_ERR, "no such page in the file");
     Page* page = newPage();
     page->img[IMAGEINDEX::II_ORIGINAL] = page->img[IMAGEINDEX::II_CURRENT] = pages[nPage];
+    page->letters = pages[nPage].letters;
     rc = recognizePage(sid, page);
     std::string text = toU8(pageText(page));
     deletePage(page);

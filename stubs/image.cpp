@@ -32,6 +32,13 @@
 // - Image files: uncompressed BMP (one page; appending to it is IMF_FORMAT_ERR) and uncompressed
 //   TIFF (several pages; appending adds one). kRecOpenImgFile names a file for kRecSaveImgArea
 //   (only when opened for writing) and kRecGetImgFilePageInfo.
+// - Saving a page to an image file saves its letters with it: those whose centre lies in the
+//   saved area, moved by the area's top-left corner, as nine 32-bit numbers a letter (left, top,
+//   width, height, fontSize, ndxColor, info, err, code). A TIFF page holds them in the private
+//   tag 65000 (LONG) of its directory; a BMP file in a block after the pixel array: "LTRS", the
+//   count of numbers, the numbers. A page read from the file for recognition (batch processing,
+//   document classification, form processing) gets them as its letters; a file written
+//   elsewhere, or a scan, holds none.
 // - Line removal finds runs of dark pixels at least a quarter of the page's width (rows) or
 //   height (columns) long; runs on neighbouring rows (columns) with ends within 2 pixels are one
 //   RLINE, its width their count; all are whitened. Two horizontal and two vertical lines whose
@@ -607,12 +614,42 @@ namespace
         }
     };
 
+    // The letters of an image file: nine 32-bit numbers a letter.
+    constexpr uint32_t LETTERS_TAG = 65000, LETTERS_BLOCK = 'L' | 'T' << 8 | 'R' << 16 | 'S' << 24, LETTER_NUMBERS = 9;
+
+    void putLetters(std::vector<uint8_t>& d, const std::vector<LETTER>& letters)
+    {
+        for (const LETTER& l : letters)
+            for (uint32_t v : {(uint32_t)l.left, (uint32_t)l.top, (uint32_t)l.width, (uint32_t)l.height, (uint32_t)l.fontSize,
+                               l.ndxColor, l.info, l.err, (uint32_t)l.code})
+                put32(d, v);
+    }
+
+    // The letters of n numbers at offset at.
+    std::vector<LETTER> readLetters(Reader& r, size_t at, uint32_t n)
+    {
+        std::vector<LETTER> letters;
+        for (size_t i = 0; i + LETTER_NUMBERS <= n && !r.bad; i += LETTER_NUMBERS)
+        {
+            uint32_t v[LETTER_NUMBERS];
+            for (uint32_t k = 0; k < LETTER_NUMBERS; ++k)
+                v[k] = r.u(at + (i + k) * 4, 4);
+            LETTER l {};
+            l.left = (int32_t)v[0], l.top = (int32_t)v[1], l.width = (int32_t)v[2], l.height = (int32_t)v[3], l.fontSize = (int32_t)v[4];
+            l.ndxColor = v[5], l.info = v[6], l.err = v[7], l.code = (char16_t)v[8];
+            if (!r.bad)
+                letters.push_back(l);
+        }
+        return letters;
+    }
+
     std::vector<uint8_t> bmpBytes(const Img& im)
     {
         uint32_t nPal = im.bpp == 1 ? 2 : im.bpp == 8 ? 256 : 0, off = 54 + nPal * 4, size = (uint32_t)im.px.size();
+        uint32_t nLetters = (uint32_t)im.letters.size() * LETTER_NUMBERS, block = nLetters ? 8 + nLetters * 4 : 0;
         int32_t ppmX = (int32_t)std::lround(im.dpix / 0.0254), ppmY = (int32_t)std::lround(im.dpiy / 0.0254);
         std::vector<uint8_t> d {'B', 'M'};
-        for (uint32_t v : {off + size, 0u, off, 40u, (uint32_t)im.w, (uint32_t)im.h})
+        for (uint32_t v : {off + size + block, 0u, off, 40u, (uint32_t)im.w, (uint32_t)im.h})
             put32(d, v);
         put16(d, 1), put16(d, im.bpp);
         for (uint32_t v : {0u, size, (uint32_t)ppmX, (uint32_t)ppmY, nPal, 0u})
@@ -622,6 +659,8 @@ namespace
             put32(d, i < pal.size() ? pal[i] & 0xFFFFFF : 0);
         for (int32_t y = im.h - 1; y >= 0; --y)
             d.insert(d.end(), im.px.begin() + (size_t)y * im.stride(), im.px.begin() + (size_t)(y + 1) * im.stride());
+        if (nLetters)
+            put32(d, LETTERS_BLOCK), put32(d, nLetters), putLetters(d, im.letters);
         return d;
     }
 
@@ -647,6 +686,9 @@ namespace
                 b = ~b;
         if (bpp == 8 && pal != greyPalette())
             pal.resize(256), im.pal = pal;
+        size_t end = off + im.px.size();
+        if (d.size() >= end + 8 && r.u(end, 4) == LETTERS_BLOCK)
+            im.letters = readLetters(r, end + 8, r.u(end + 4, 4));
         return ok();
     }
 
@@ -676,6 +718,8 @@ namespace
             for (int32_t s = 16; s >= 0 && !im.pal.empty(); s -= 8)
                 for (size_t i = 0; i < 256; ++i)
                     put16(d, i < im.pal.size() ? ((im.pal[i] >> s) & 0xFF) * 257 : 0);
+            uint32_t letters = (uint32_t)d.size();
+            putLetters(d, im.letters);
             uint32_t photo = im.bpp == 1 ? 0 : spp > 1 ? 2 : im.pal.empty() ? 1 : 3;
             std::vector<std::array<uint32_t, 4>> e {
                 {256, 4, 1, (uint32_t)im.w}, {257, 4, 1, (uint32_t)im.h},
@@ -686,6 +730,8 @@ namespace
                 e.push_back({320, 3, 768, cmap});
             if (spp == 4)
                 e.push_back({338, 3, 1, 2});
+            if (!im.letters.empty())
+                e.push_back({LETTERS_TAG, 4, (uint32_t)im.letters.size() * LETTER_NUMBERS, letters});
             uint32_t ifd = (uint32_t)d.size();
             memcpy(d.data() + next, &ifd, 4);
             put16(d, (uint32_t)e.size());
@@ -704,13 +750,16 @@ namespace
         for (uint32_t ifd = r.u(4, 4); ifd && seen.insert(ifd).second && !r.bad;)
         {
             std::map<uint32_t, std::vector<uint32_t>> tag;
-            uint32_t n = r.u(ifd, 2);
+            size_t lettersAt = 0;
+            uint32_t n = r.u(ifd, 2), nLetters = 0;
             for (uint32_t i = 0; i < n && !r.bad; ++i)
             {
                 size_t e = ifd + 2 + i * 12;
                 uint32_t id = r.u(e, 2), type = r.u(e + 2, 2), count = r.u(e + 4, 4);
                 uint32_t size = type == 3 ? 2 : type == 4 ? 4 : type == 5 ? 8 : 1;
                 size_t at = (uint64_t)size * count <= 4 ? e + 8 : r.u(e + 8, 4);
+                if (id == LETTERS_TAG && type == 4)
+                    lettersAt = at, nLetters = count;
                 for (uint32_t k = 0; k < count && k < 768 && !r.bad; ++k)
                     tag[id].push_back(type == 5 ? r.u(at + k * 8, 4) / std::max(1u, r.u(at + k * 8 + 4, 4)) : r.u(at + k * size, size));
             }
@@ -741,6 +790,7 @@ namespace
             }
             for (uint32_t i = 0; photo == 3 && i < 256; ++i)
                 im.pal.push_back((tag[320][i] >> 8) << 16 | (tag[320][256 + i] >> 8) << 8 | tag[320][512 + i] >> 8);
+            im.letters = readLetters(r, lettersAt, nLetters);
             pages.push_back(std::move(im));
         }
         return r.bad ? setErr(RECERR::IMF_FORMAT_ERR, "TIFF file too short") : ok();
@@ -749,8 +799,18 @@ namespace
     RECERR_T saveArea(int32_t sid, const std::string& path, int32_t format, void* h, int32_t ii, const RECT* rect, BOOL32 append)
     {
         Img a;
+        RECT r;
         RECERR_T rc = getArea(sid, h, ii, rect, nullptr, IMG_STRETCHMODE::STRETCH_DELETE, a);
-        return rc < 0 ? rc : writeImageFile(path, a, format, append != 0);
+        if (rc < 0)
+            return rc;
+        clipArea(((Page*)h)->img[ii], rect, r);
+        for (LETTER l : ((Page*)h)->letters)
+        {
+            int32_t x = l.left + l.width / 2, y = l.top + l.height / 2;
+            if (x >= r.left && x < r.right && y >= r.top && y < r.bottom)
+                l.left -= r.left, l.top -= r.top, a.letters.push_back(l);
+        }
+        return writeImageFile(path, a, format, append != 0);
     }
 }
 

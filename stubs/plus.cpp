@@ -436,6 +436,7 @@ namespace
         {
             pages.emplace_back();
             pages.back().page.img[IMAGEINDEX::II_ORIGINAL] = pages.back().page.img[IMAGEINDEX::II_CURRENT] = images[i];
+            pages.back().page.letters = images[i].letters;
         }
         return rc < 0 ? rc : ok();
     }

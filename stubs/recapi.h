@@ -353,6 +353,8 @@ struct Img
     int32_t w = 0, h = 0, bpp = 0, dpix = 0, dpiy = 0;
     std::vector<uint32_t> pal;
     std::vector<uint8_t> px;
+    // The letters an image file holds with this image (stubs/image.cpp).
+    std::vector<LETTER> letters;
     int32_t stride() const { return ((w * bpp + 31) / 32) * 4; }
 };
 
@@ -437,8 +439,9 @@ RECAPI RECERR_T kRecSettingSave(int32_t sid, void* sett, const char* filename, B
 RECAPI RECERR_T kRecSettingLoad(int32_t sid, const char* filename);
 RECAPI RECERR_T kRecFree(void* p);
 
-// Image files (stubs/image.cpp): uncompressed BMP (one page) and TIFF (several pages).
-// The file reads and writes go through the IO-stream handler when one is set.
+// Image files (stubs/image.cpp): uncompressed BMP (one page) and TIFF (several pages), each
+// page with the letters of its Img. The file reads and writes go through the IO-stream handler
+// when one is set.
 RECERR_T readImageFile(const std::string& path, std::vector<Img>& pages, int32_t* format = nullptr);
 RECERR_T writeImageFile(const std::string& path, const Img& img, int32_t format, bool append);
 Img blankImg(int32_t w, int32_t h, int32_t bpp, int32_t dpix, int32_t dpiy);

@@ -2,8 +2,9 @@
 // Recognition results, the callbacks the caller hands in, batch processing and text output.
 // Plain rules it applies:
 // - It does not read text in pixels: a page's text is the letters kRecSetLetters gave it (raw and
-//   recognized space are one list), in order, a space before each LI_WORDSTART letter that does
-//   not start a line and a line end ("\n") after each LI_LINEEND letter.
+//   recognized space are one list; a page read from an image file, those the file holds), in
+//   order, a space before each LI_WORDSTART letter that does not start a line and a line end
+//   ("\n") after each LI_LINEEND letter.
 // - Recognising a page (kRecRecognize; its zone or template file name is not used) makes its OCR
 //   zones: a copy of each user zone, or one zone covering the current image when there is none.
 //   Each letter goes to the first zone holding its centre (LETTER.zone; -1 when none does). The
@@ -255,6 +256,7 @@ namespace
             {
                 Page* p = newPage();
                 p->img[IMAGEINDEX::II_ORIGINAL] = p->img[IMAGEINDEX::II_CURRENT] = images[k];
+                p->letters = images[k].letters;
                 RECERR_T rcPage = recognizePage(sid, p);
                 text += (nPage ? "\f" : "") + toU8(pageText(p));
                 deletePage(p);

@@ -101,22 +101,28 @@ namespace CAPI.Tests
         }
 
         [Fact]
-        public void ClassifyDocument_PageOfAnImageFile_BestClassName()
+        public void ClassifyDocument_PageOfAnImageFile_ByTheLettersSavedWithIt()
         {
             Engine.Start();
             string dir = TempDir();
-            // An image file holds no letters: only the class without marker words takes its page.
             IntPtr project = OpenProject(dir, "Other:\n" + Project);
-            IntPtr page = LanguageTests.NewPage(0, 8, 8, new byte[64]);
-            string file = Path.Combine(dir, "page.bmp");
-            Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgAreaF(0, file, IMF_FORMAT.BMP_UNCOMPRESSED, page, IMAGEINDEX.II_CURRENT, false));
-            RecAPI.kRecFreeImg(page);
+            string file = Path.Combine(dir, "pages.tif");
+            foreach (string text in new[] { "dear sir", "overdue invoice" })
+            {
+                IntPtr page = LanguageTests.NewPage(0, 400, 40, new byte[400 * 40]);
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecSetLetters(LETTERSTRENGTH.LS_RECOGNIZED, page, IMAGEINDEX.II_CURRENT, Letters(text)));
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgAreaF(0, file, IMF_FORMAT.TIFF_UNCOMPRESSED, page, IMAGEINDEX.II_CURRENT, File.Exists(file)));
+                RecAPI.kRecFreeImg(page);
+            }
 
-            Assert.Equal(RECERR.REC_OK, RecAPI.kRecClassifyDocument(0, project, file, 0,
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecClassifyDocument(0, project, file, 1,
                 out IntPtr best, out uint confidence, out CLASSIFY_INFO[] infos, out bool confident));
-            Assert.Equal(("Other", 100u, true), (ClassName(best), confidence, confident));
-            Assert.Equal(new[] { 100u, 0u, 0u }, infos.Select(i => i.confidence));
-            Assert.Equal(RECERR.API_INDEX_ERR, RecAPI.kRecClassifyDocument(0, project, file, 1,
+            Assert.Equal(("Reminder", 100u, true), (ClassName(best), confidence, confident));
+            Assert.Equal(new[] { 100u, 50u, 100u }, infos.Select(i => i.confidence));
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecClassifyDocument(0, project, file, 0,
+                out best, out confidence, out infos, out confident));
+            Assert.Equal("Other", ClassName(best));
+            Assert.Equal(RECERR.API_INDEX_ERR, RecAPI.kRecClassifyDocument(0, project, file, 2,
                 out best, out confidence, out infos, out confident));
             Assert.Equal(RECERR.IMF_FILE_ERR, RecAPI.kRecClassifyDocument(0, project, Path.Combine(dir, "none.bmp"), 0,
                 out best, out confidence, out infos, out confident));

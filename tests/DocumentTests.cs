@@ -254,14 +254,21 @@ namespace CAPI.Tests
         [Fact]
         public void BatchAndWorkflowWriteTheirOutput()
         {
-            string bmp1 = WriteBmp("a.bmp", 8, 4), bmp2 = WriteBmp("b.bmp", 4, 4);
+            // A two-page TIFF of pages with letters, and a BMP written elsewhere (no letters).
+            string tif = Path.Combine(dir, "a.tif"), bmp2 = WriteBmp("b.bmp", 4, 4);
+            foreach (string text in new[] { "ab", "c d" })
+            {
+                IntPtr hPage = MakePage(text);
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgAreaF(0, tif, IMF_FORMAT.TIFF_UNCOMPRESSED, hPage, IMAGEINDEX.II_CURRENT, text != "ab"));
+                RecAPI.kRecFreeImg(hPage);
+            }
             string none = Path.Combine(dir, "none.txt"), some = Path.Combine(dir, "some.txt"), one = Path.Combine(dir, "one.txt");
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessPagesEx(0, none, null, null));
             Assert.Equal("", File.ReadAllText(none));
             var cb = new CountingCallback();
-            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessPagesEx(0, some, new[] { bmp1, Path.Combine(dir, "missing.bmp"), bmp2 }, cb));
-            Assert.Equal(2, cb.Pages);
-            Assert.Equal("\f", File.ReadAllText(some));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessPagesEx(0, some, new[] { tif, Path.Combine(dir, "missing.bmp"), bmp2 }, cb));
+            Assert.Equal(3, cb.Pages);
+            Assert.Equal("ab\fc d\f", File.ReadAllText(some));
             RPPERROR[] errs;
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetRPPErrorList(out errs));
             Assert.Single(errs);
@@ -270,10 +277,10 @@ namespace CAPI.Tests
             Assert.True(File.Exists(one));
 
             string flow = Path.Combine(dir, "flow.txt"), flowOut = Path.Combine(dir, "flow.out");
-            File.WriteAllText(flow, "# two pages\ninput=" + bmp1 + "\ninput=" + bmp2 + "\noutput=" + flowOut + "\n");
+            File.WriteAllText(flow, "# two files\ninput=" + tif + "\ninput=" + bmp2 + "\noutput=" + flowOut + "\n");
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecExecuteWorkflow(0, flow));
-            Assert.Equal("\f", File.ReadAllText(flowOut));
-            File.WriteAllText(flow, "input=" + bmp1 + "\n");
+            Assert.Equal("ab\fc d\f", File.ReadAllText(flowOut));
+            File.WriteAllText(flow, "input=" + tif + "\n");
             Assert.Equal(RECERR.IMF_FORMAT_ERR, RecAPIPlus.RecExecuteWorkflow(0, flow));
         }
 
@@ -337,8 +344,15 @@ namespace CAPI.Tests
             string form = Path.Combine(dir, "form.rdoc"), bmp = WriteBmp("form.bmp", 66, 16), output = Path.Combine(dir, "fields.txt");
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecSaveDoc(0, hDoc, form));
             RecAPIPlus.RecCloseDoc(0, hDoc);
-            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessFormPagesTemplate(0, new[] { lib }, new[] { form, bmp }, output));
-            Assert.Equal("[" + form + " 1 Invoice]\nname=abcde\ntotal=fghij\n[" + bmp + " 1 Invoice]\nname=\ntotal=\n", File.ReadAllText(output));
+            // The form's area of a wider page, its letters moved by the area's corner.
+            string saved = Path.Combine(dir, "saved.bmp");
+            IntPtr hPage = MakePage("zz vwxyz klmno");
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgAreaF(0, saved, IMF_FORMAT.BMP_UNCOMPRESSED, hPage, IMAGEINDEX.II_CURRENT,
+                new RECT { left = 3 * LetterWidth, top = 0, right = 3 * LetterWidth + 66, bottom = 16 }, false));
+            RecAPI.kRecFreeImg(hPage);
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessFormPagesTemplate(0, new[] { lib }, new[] { form, bmp, saved }, output));
+            Assert.Equal("[" + form + " 1 Invoice]\nname=abcde\ntotal=fghij\n[" + bmp + " 1 Invoice]\nname=\ntotal=\n[" + saved +
+                " 1 Invoice]\nname=vwxyz\ntotal=klmno\n", File.ReadAllText(output));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "2", new[] { form }, output));
             Assert.Equal("[" + form + " 1 Other]\nall=abcde fghij\n", File.ReadAllText(output));
             Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "2-x", new[] { form }, output));

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using OmniPageCSDK.ArgTypes;
 using OmniPageCSDK.CAPI;
+using SkiaSharp;
 using Xunit;
 
 namespace CAPI.Tests
@@ -249,12 +250,15 @@ namespace CAPI.Tests
             }
         }
 
+        // Page "ab cd" saved to a BMP file.
         static string SavePage(string dir, string name)
         {
             string file = Path.Combine(dir, name);
-            IntPtr page = NewPage();
+            IntPtr page = PageAbCd();
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgAreaF(sid, file, IMF_FORMAT.BMP_UNCOMPRESSED, page, IMAGEINDEX.II_CURRENT, false));
             RecAPI.kRecFreeImg(page);
+            using (SKBitmap other = SKBitmap.Decode(file))
+                Assert.Equal(new SKColor(200, 200, 200), other.GetPixel(150, 50));
             return file;
         }
 
@@ -263,20 +267,27 @@ namespace CAPI.Tests
         {
             Engine.Start();
             string dir = NewDir(), doc = Path.Combine(dir, "doc.txt");
-            string f1 = SavePage(dir, "1.bmp"), f2 = SavePage(dir, "2.bmp"), missing = Path.Combine(dir, "missing.bmp");
+            string f1 = SavePage(dir, "1.bmp"), f2 = Path.Combine(dir, "2.tif"), missing = Path.Combine(dir, "missing.bmp");
+            // A two-page TIFF: the right half of "ab cd" (its letters moved with it), then "ab cd" on a new line.
+            IntPtr page = PageAbCd(LETTERINFO.LI_LINEEND);
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecOpenImgFile(f2, out IntPtr file, true));
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgArea(sid, file, IMF_FORMAT.TIFF_UNCOMPRESSED, page, IMAGEINDEX.II_CURRENT, new RECT { left = 100, top = 0, right = 200, bottom = 100 }, false));
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecSaveImgArea(sid, file, IMF_FORMAT.TIFF_UNCOMPRESSED, page, IMAGEINDEX.II_CURRENT, true));
+            RecAPI.kRecCloseImgFile(file);
+            RecAPI.kRecFreeImg(page);
             OneTouch oneTouch = new OneTouch();
             RecAPI.kRecGetStatistics(sid, out STATISTIC before);
 
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecProcessPages(sid, doc, new[] { f1, f2 }, oneTouch, null));
-            Assert.Equal(new[] { "0:0", "1:0" }, oneTouch.seen);
-            Assert.Equal("\f", File.ReadAllText(doc));
+            Assert.Equal(new[] { "0:0", "1:0", "2:0" }, oneTouch.seen);
+            Assert.Equal("ab cd\fcd\n\fab cd\n", File.ReadAllText(doc));
             RecAPI.kRecGetStatistics(sid, out STATISTIC after);
-            Assert.Equal(2, after.nPages - before.nPages);
+            Assert.Equal((3, 10), (after.nPages - before.nPages, after.nLetters - before.nLetters));
             Assert.True(RecAPI.kRecProcessPages(sid, doc, new[] { f1, missing }, null, null) < 0);
 
             File.Delete(doc);
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecProcessPagesEx(sid, doc, new[] { f1, missing, f2 }, null, null));
-            Assert.Equal("\f", File.ReadAllText(doc));
+            Assert.Equal("ab cd\fcd\n\fab cd\n", File.ReadAllText(doc));
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetRPPErrorList(out RPPERROR[] errors));
             RPPERROR error = errors.Single();
             Assert.True(error.rc < 0);
@@ -284,7 +295,7 @@ namespace CAPI.Tests
 
             oneTouch = new OneTouch();
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecProcessPagesEx(sid, doc, new[] { f2 }, oneTouch, null));
-            Assert.Equal(new[] { "0:0" }, oneTouch.seen);
+            Assert.Equal(new[] { "0:0", "1:0" }, oneTouch.seen);
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetRPPErrorList(out errors));
             Assert.Empty(errors);
             Directory.Delete(dir, true);
