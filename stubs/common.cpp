@@ -1,6 +1,7 @@
 // common.cpp - stand-in of the recognition engine, not the engine.
 // The plumbing its other parts share: the thread's last error, memory handed to the caller,
-// UTF-8/UTF-16 conversion and the set of live pages.
+// UTF-8/UTF-16 conversion and the set of live pages, whose zones' check-word callbacks the engine's
+// start and stop forget.
 #include "recapi.h"
 
 #include <set>
@@ -119,6 +120,21 @@ void deletePage(Page* p)
     std::lock_guard<std::mutex> g(pagesLock);
     if (pages.erase(p))
         delete p;
+}
+
+void forgetCheckWords(Page& page)
+{
+    for (Zone& z : page.zones)
+        z.z.chk_fn = nullptr;
+    for (Zone& z : page.ocrZones)
+        z.z.chk_fn = nullptr;
+}
+
+void forgetCheckWords()
+{
+    std::lock_guard<std::mutex> g(pagesLock);
+    for (Page* p : pages)
+        forgetCheckWords(*p);
 }
 
 // Freeing leaves the thread's last error as it is: the error getters free their strings.

@@ -1,7 +1,8 @@
 // engine.cpp - stand-in of the recognition engine's start, stop and information calls, not the
 // engine. The plain rules it applies:
 // - kRecInit starts the engine (the first start builds the settings tree); kRecQuit stops it and
-//   resets collection 0 to its defaults. Starting a started engine is no error.
+//   resets collection 0 to its defaults. Starting a started engine is no error. Both forget every
+//   progress monitor and every live page's check-word callbacks.
 // - No licence: the serial number is empty.
 // - The version is the stand-in's own (major * 100 + minor); every module of the stand-in reports
 //   it as "major.minor".
@@ -74,12 +75,16 @@ namespace
 RECAPI RECERR_T kRecInit(const char* companyName, const char* productName)
 {
     stsStart();
+    forgetMonitors();
+    forgetCheckWords();
     return ok();
 }
 
 RECAPI RECERR_T kRecQuit()
 {
     stsStop();
+    forgetMonitors();
+    forgetCheckWords();
     return ok();
 }
 

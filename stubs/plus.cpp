@@ -572,6 +572,14 @@ RECAPI RECERR_T RecGetPageCount(int32_t sid, void* hDoc, int32_t* nPages)
     return ok();
 }
 
+void forgetDocCheckWords()
+{
+    std::lock_guard<std::recursive_mutex> g(plusLock);
+    for (Doc* doc : docs)
+        for (DocPage& d : doc->pages)
+            forgetCheckWords(d.page);
+}
+
 RECAPI RECERR_T RecInsertPage(int32_t sid, void* hDoc, void* hPage, int32_t iPage)
 {
     std::lock_guard<std::recursive_mutex> g(plusLock);

@@ -412,6 +412,14 @@ size_t u16len(const char16_t* s);
 Page* newPage();
 bool isPage(void* h);
 void deletePage(Page* p);
+// The engine keeps no callback over its start and stop (the caller's library lets them all go):
+// kRecInit and kRecQuit forget every progress monitor (stubs/recog.cpp) and the check-word
+// callbacks of every live page's zones; the plus API's start and stop also those of its
+// documents' pages (stubs/plus.cpp).
+void forgetMonitors();
+void forgetCheckWords();
+void forgetCheckWords(Page& page);
+void forgetDocCheckWords();
 
 // Settings of a collection by name (stubs/settings.cpp). The getters give dflt for an unknown name.
 int32_t stsGetInt(int32_t sid, const char* name, int32_t dflt = 0);
@@ -438,6 +446,7 @@ RECAPI RECERR_T kRecSettingSetToDefault(int32_t sid, void* sett, BOOL32 whole_su
 RECAPI RECERR_T kRecSettingSave(int32_t sid, void* sett, const char* filename, BOOL32 save_all, BOOL32 append);
 RECAPI RECERR_T kRecSettingLoad(int32_t sid, const char* filename);
 RECAPI RECERR_T kRecFree(void* p);
+RECAPI RECERR_T kRecSetCBProgMon(int32_t sid, PROGMON_FN callback, void* context);
 
 // Image files (stubs/image.cpp): uncompressed BMP (one page) and TIFF (several pages), each
 // page with the letters of its Img. The file reads and writes go through the IO-stream handler

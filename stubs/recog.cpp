@@ -540,6 +540,12 @@ RECAPI RECERR_T kRecSetCBProgMon(int32_t sid, PROGMON_FN callback, void* context
     return ok();
 }
 
+void forgetMonitors()
+{
+    std::lock_guard<std::mutex> g(recogLock);
+    monitors.clear();
+}
+
 RECAPI RECERR_T kRecConvert2DTXT(int32_t /*sid*/, void* const* ahPage, int32_t nPages, const char* pFilename)
 {
     std::vector<Page*> pages;

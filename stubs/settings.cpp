@@ -7,7 +7,8 @@
 //   its typed property reads and a plain default. An unknown name is STSMN_NOSETTING_ERR.
 // - Collections: 0 is the base; a new one starts as a copy of the one it is made from. A
 //   collection keeps only the values set in it; every other setting reads its default, which all
-//   collections share. Setting to default forgets the collection's value.
+//   collections share. Setting to default forgets the collection's value. Deleting a collection
+//   forgets its progress monitor.
 // - kRecSetDefaults resets the "Kernel" subtree of a collection; kRecQuit resets collection 0
 //   (the others live on until their owners delete them).
 // - A clone is a new setting of the same type, flags, default and values in every collection,
@@ -665,10 +666,12 @@ RECAPI int32_t kRecCreateSettingsCollection(int32_t sid)
 
 RECAPI RECERR_T kRecDeleteSettingsCollection(int32_t sid)
 {
-    std::lock_guard<std::mutex> g(lock);
-    if (sid == 0 || !colls.erase(sid))
-        return setErr(RECERR::API_PARAMETER_ERR, "no such settings collection, or the base one");
-    return ok();
+    {
+        std::lock_guard<std::mutex> g(lock);
+        if (sid == 0 || !colls.erase(sid))
+            return setErr(RECERR::API_PARAMETER_ERR, "no such settings collection, or the base one");
+    }
+    return kRecSetCBProgMon(sid, nullptr, nullptr);
 }
 
 RECAPI RECERR_T kRecSetDefaults(int32_t sid)

@@ -130,7 +130,23 @@ namespace CAPI.Tests
             Assert.Equal(new[] { "ab/sect/7", "cd/sect/7" }, words.seen);
             RecAPI.kRecGetLetters(page, IMAGEINDEX.II_CURRENT, out LETTER[] letters);
             Assert.Equal(new[] { 0u, 0u, RecAPI.RE_SUSPECT_WORD, RecAPI.RE_SUSPECT_WORD }, letters.Select(l => l.err));
+
+            // A restart forgets the check-word callback (of the page and of a document's copy) and the progress monitor.
+            string dir = NewDir();
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecCreateDoc(sid, Path.Combine(dir, "doc"), out IntPtr doc, DOCOPENMODE.DOCOPEN_REPLACE));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecInsertPage(sid, doc, page, 0));
+            Progress progress = new Progress();
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecSetCBProgMon(sid, progress));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecQuitPlus());
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecInitPlus("Tests", "CAPI.Tests"));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPage(sid, doc, 0, out IntPtr copy));
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(sid, page));
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(sid, copy));
+            Assert.Equal((2, 0), (words.seen.Count, progress.seen.Count));
+            RecAPIPlus.RecCloseDoc(sid, doc);
+            RecAPI.kRecFreeImg(copy);
             RecAPI.kRecFreeImg(page);
+            Directory.Delete(dir, true);
         }
 
         class Progress : PROGMON_CB
@@ -149,12 +165,13 @@ namespace CAPI.Tests
         public void ProgressMonitor_SeesRisingPercentages_UntilRemoved()
         {
             Engine.Start();
+            IntPtr page = PageAbCd();
+            Progress progress = new Progress();
+            int deleted;
             using (Settings settings = Settings.Base.Create())
             {
-                IntPtr page = PageAbCd();
                 InsertZone(page, 0, 100, 0);
                 InsertZone(page, 100, 200, 1);
-                Progress progress = new Progress();
                 settings.ProgressMonitor = progress;
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(settings.SID, page));
                 Assert.Equal(new[] { 0, 50, 100 }, progress.seen);
@@ -162,8 +179,13 @@ namespace CAPI.Tests
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecSetCBProgMon(settings.SID, null));
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(settings.SID, page));
                 Assert.Equal(3, progress.seen.Count);
-                RecAPI.kRecFreeImg(page);
+                settings.ProgressMonitor = progress;
+                deleted = settings.SID;
             }
+            // Deleting the collection forgot its monitor.
+            RecAPI.kRecRecognize(deleted, page);
+            Assert.Equal(3, progress.seen.Count);
+            RecAPI.kRecFreeImg(page);
         }
 
         [Fact]
