@@ -11,7 +11,8 @@
 // - OCR zones are made by recognition (stubs/recog.cpp): one per user zone, or one covering the
 //   page. They are read and updated here as user zones are.
 // - A zone's or cell's letters are the page's letters whose centre lies in it; its text is their
-//   codes in order. A letter counts as rejected when its err is nonzero.
+//   codes in order. A letter counts as rejected as the statistics count it (isRejected), with the
+//   rejected symbol of collection 0 (the calls here name no collection).
 // - Anchors: kRecUpdateAnchorZone gives the zone the letters inside the rectangle: their text
 //   becomes the anchor text and their bounding box the zone. The drift of an anchor is the top-left
 //   corner of the first run of page letters that spells its text, less the zone's own top-left
@@ -910,7 +911,7 @@ RECAPI RECERR_T kRecGetOCRZoneFormRecognitionState(void* hPage, int32_t xZone, F
     std::string text = toU8(textOf(p, letters));
     int32_t rejected = 0;
     for (size_t i : letters)
-        rejected += p->letters[i].err != 0;
+        rejected += isRejected(0, p->letters[i]);
     bool matched = z->fteState == FTE_ZONE_USER_VERIFIED || (z->anchorRegExp.empty() && !text.empty());
     if (!matched && !z->anchorRegExp.empty())
         try

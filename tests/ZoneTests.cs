@@ -305,8 +305,10 @@ namespace CAPI.Tests
         public void CombCellsFteAndFormRecognitionState()
         {
             Engine.Start();
-            LETTER[] code = Word("XY", 20, 60);
-            code[1].err = 1;
+            // Rejected as the statistics count it: an error level above 63, not any nonzero err.
+            LETTER[] code = Word("XYZW", 20, 60);
+            code[1].err = 5;
+            code[2].err = 70;
             IntPtr page = NewPage(200, 100, Word("12A", 20, 15), code);
             ApplyTemplate(page, "template Slip\nsize 200 100\nzone Amount 10 10 110 40\nfield Amount\nregexp [0-9]+\nverified\n" +
                 "zone Code 10 50 110 90\nfield Code\nregexp [A-Z]+\n");
@@ -326,7 +328,7 @@ namespace CAPI.Tests
             Assert.Equal((0, 100, 0), (state.matched, state.confidence, modified));
 
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetOCRZoneFormRecognitionState(page, 1, out state, out modified, out string rule));
-            Assert.Equal((1, 50, 1, "[A-Z]+"), (state.matched, state.confidence, modified, rule));
+            Assert.Equal((1, 75, 1, "[A-Z]+"), (state.matched, state.confidence, modified, rule));
         }
 
         [Fact]
