@@ -28,7 +28,8 @@
 //   the next search starts after the found text. RecProcessText sets or clears its FindTextAction marks on the found
 //   letters; RecRedactText marks them for redaction (and gives back their box);
 //   RecExecuteRedaction whitens the boxes of the marked letters in every image of their page and
-//   drops those letters.
+//   drops those letters; a dropped letter's word start passes to the next kept letter, its line
+//   end to the kept letter before it.
 // - RecProcessPagesEx and RecGetRPPErrorList are kRecProcessPagesEx and kRecGetRPPErrorList. A
 //   workflow file is UTF-8 text of "input=<image file>" lines and one "output=<file>" line
 //   ('#' starts a comment line), run as RecProcessPagesEx of those inputs into that output.
@@ -892,16 +893,23 @@ RECAPI RECERR_T RecExecuteRedaction(void* hDoc)
     {
         d.marks.resize(d.page.letters.size());
         size_t kept = 0;
+        uint32_t wordStart = 0;
         for (size_t i = 0; i < d.marks.size(); ++i)
         {
+            LETTER& l = d.page.letters[i];
             if (d.marks[i] & MARK_REDACT)
             {
                 for (Img& img : d.page.img)
                     if (!img.px.empty())
                         whiten(img, boxOf(d.page.letters, (int32_t)i, 1));
+                wordStart |= l.info & LETTERINFO::LI_WORDSTART;
+                if (kept)
+                    d.page.letters[kept - 1].info |= l.info & LETTERINFO::LI_LINEEND;
                 continue;
             }
-            d.page.letters[kept] = d.page.letters[i];
+            l.info |= wordStart;
+            wordStart = 0;
+            d.page.letters[kept] = l;
             d.marks[kept++] = d.marks[i];
         }
         d.page.letters.resize(kept);

@@ -28,7 +28,7 @@ namespace CAPI.Tests
         }
 
         /// <summary>
-        /// A grey page, one letter a text character (spaces start words), each letter a box of its own.
+        /// A grey page, one letter a text character (spaces and line ends start words), each letter a box of its own.
         /// </summary>
         private static IntPtr MakePage(string text, byte grey = 0)
         {
@@ -38,9 +38,11 @@ namespace CAPI.Tests
             IntPtr hPage = Engine.LoadPage(0, w, h, 8, w, px);
             var letters = new System.Collections.Generic.List<LETTER>();
             for (int i = 0; i < text.Length; i++)
-                if (text[i] != ' ')
+                if (text[i] == '\n')
+                    letters[letters.Count - 1].info |= LETTERINFO.LI_LINEEND;
+                else if (text[i] != ' ')
                     letters.Add(new LETTER { left = i * LetterWidth, top = 2, width = LetterWidth, height = 12, code = text[i],
-                        info = i > 0 && text[i - 1] == ' ' ? LETTERINFO.LI_WORDSTART : LETTERINFO.LI_NONE });
+                        info = i > 0 && (text[i - 1] == ' ' || text[i - 1] == '\n') ? LETTERINFO.LI_WORDSTART : LETTERINFO.LI_NONE });
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecSetLetters(LETTERSTRENGTH.LS_RECOGNIZED, hPage, IMAGEINDEX.II_CURRENT, letters.ToArray()));
             return hPage;
         }
@@ -315,6 +317,19 @@ namespace CAPI.Tests
             string html = Path.Combine(dir, "marked.htm");
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecExecuteSET(0, hDoc, new[] { 0 }, "file=" + html + ";format=HTML"));
             Assert.Contains("<div class=\"page\"><mark>cat</mark> scat cat</div>", File.ReadAllText(html));
+            RecAPIPlus.RecCloseDoc(0, hDoc);
+
+            // A redacted word's start passes to the next letter kept, its line end to the one before.
+            hDoc = MakeDoc("Call John\nNext line\n", "Alpha betamax");
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecFindTextFirst(hDoc, 0, 0, new[] { "John", "beta" }, FindTextFlags.FTF_ANY, 0, out hFt, out ft));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecRedactText(hFt, ft));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecFindTextNext(hFt, out ft));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecRedactText(hFt, ft));
+            RecAPIPlus.RecFindTextClose(hFt);
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecExecuteRedaction(hDoc));
+            string text = Path.Combine(dir, "redacted.txt");
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecExecuteSET(0, hDoc, null, "file=" + text + ";format=TXT"));
+            Assert.Equal("Call\nNext line\n\fAlpha max", File.ReadAllText(text));
             RecAPIPlus.RecCloseDoc(0, hDoc);
         }
 
