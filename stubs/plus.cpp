@@ -37,13 +37,15 @@
 //   whose pages carry letters) gets the best matching template (kRecFindFormTemplateW) of the
 //   sample form file or template files (template libraries of stubs/zones.cpp's format); the
 //   page is recognised and each zone with a form field name writes "<field>=<text>" to the output
-//   file, after a "[<input file> <page number> <template name>]" line. The PDF variant's page
+//   file on a line of its own (the text's line ends become spaces, those at its end are dropped),
+//   after a "[<input file> <page number> <template name>]" line. The PDF variant's page
 //   range "first-last" (or one number, empty for all) limits the templates to those form pages.
 // - SET: there is no dialog here; RecSETDialog gives back the template unchanged. A SET template
 //   is "file=<output file>;format=<output format>" (format optional: the current one); executing
 //   it writes the listed pages (all when no indices) in that format to that file.
 #include "recapi.h"
 
+#include <algorithm>
 #include <cstdio>
 #include <cwctype>
 #include <set>
@@ -479,8 +481,12 @@ namespace
                     char16_t* text = nullptr;
                     int32_t len = 0;
                     rc = kRecGetOCRZoneText(sid, p, z, &text, &len);
+                    std::u16string value(text, len);
+                    while (!value.empty() && value.back() == u'\n')
+                        value.pop_back();
+                    std::replace(value.begin(), value.end(), u'\n', u' ');
                     if (rc >= 0 && !p->ocrZones[z].fieldName.empty())
-                        out += toU8(p->ocrZones[z].fieldName) + "=" + toU8(std::u16string(text, len)) + "\n";
+                        out += toU8(p->ocrZones[z].fieldName) + "=" + toU8(value) + "\n";
                     kRecFree(text);
                 }
                 deletePage(p);

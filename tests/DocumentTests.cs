@@ -355,7 +355,8 @@ namespace CAPI.Tests
             string lib = Path.Combine(dir, "forms.lib");
             File.WriteAllText(lib, "template Invoice\npath form.pdf\npage 1\nsize 66 16\nzone Name 0 0 30 16\nfield name\n" +
                 "zone Total 36 0 66 16\nfield total\ntemplate Other\npath form.pdf\npage 2\nsize 100 16\nzone All 0 0 66 16\nfield all\n");
-            IntPtr hDoc = MakeDoc("abcde fghij");
+            // Each field on one line of its own: a field over two lines, and one ending its line.
+            IntPtr hDoc = MakeDoc("ab\ncd fghij\n");
             string form = Path.Combine(dir, "form.rdoc"), bmp = WriteBmp("form.bmp", 66, 16), output = Path.Combine(dir, "fields.txt");
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecSaveDoc(0, hDoc, form));
             RecAPIPlus.RecCloseDoc(0, hDoc);
@@ -366,10 +367,10 @@ namespace CAPI.Tests
                 new RECT { left = 3 * LetterWidth, top = 0, right = 3 * LetterWidth + 66, bottom = 16 }, false));
             RecAPI.kRecFreeImg(hPage);
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessFormPagesTemplate(0, new[] { lib }, new[] { form, bmp, saved }, output));
-            Assert.Equal("[" + form + " 1 Invoice]\nname=abcde\ntotal=fghij\n[" + bmp + " 1 Invoice]\nname=\ntotal=\n[" + saved +
+            Assert.Equal("[" + form + " 1 Invoice]\nname=ab cd\ntotal=fghij\n[" + bmp + " 1 Invoice]\nname=\ntotal=\n[" + saved +
                 " 1 Invoice]\nname=vwxyz\ntotal=klmno\n", File.ReadAllText(output));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "2", new[] { form }, output));
-            Assert.Equal("[" + form + " 1 Other]\nall=abcde fghij\n", File.ReadAllText(output));
+            Assert.Equal("[" + form + " 1 Other]\nall=ab cd fghij\n", File.ReadAllText(output));
             Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "2-x", new[] { form }, output));
             Assert.Equal(RECERR.IMF_FILE_ERR, RecAPIPlus.RecProcessFormPagesPDF(0, lib, "", new[] { Path.Combine(dir, "none.bmp") }, output));
         }
