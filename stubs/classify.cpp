@@ -6,8 +6,9 @@
 // created to the first, and the first whose marker words all occur in the text is the best
 // class (confident; its confidence is 100). Every class gets a CLASSIFY_INFO whose confidence
 // is the share, in percent, of its marker words found in the text; a class without marker words
-// has all of them found (100), so it takes any text that reaches it. Words are runs of letters
-// and digits, compared case aside (ASCII). A page's text is its letters (pageText); a page of a
+// has all of them found (100), so it takes any text that reaches it. Words are runs of ASCII
+// letters and digits and of non-ASCII characters, which all count as letters ("invoice—total"
+// is one word), compared case aside (ASCII). A page's text is its letters (pageText); a page of a
 // document file is read as batch processing reads it: an image file page (readImageFile) with
 // the letters the file holds (stubs/image.cpp), recognised, its text taken the same way.
 #include "recapi.h"
@@ -149,9 +150,9 @@ RECAPI RECERR_T kRecClassifyPage(int32_t sid, void* hDCProject, void* hPage, voi
                                  CLASSIFY_INFO** ppClassifyInfo, int32_t* pnClassifyInfo, BOOL32* isClassified)
 {
     std::lock_guard<std::mutex> g(lock);
-    std::string text = isPage(hPage) ? toU8(pageText((Page*)hPage)) : "";
-    RECERR_T rc = classify(hDCProject, text, bestClass, confidence, ppClassifyInfo, pnClassifyInfo, isClassified);
-    return rc < 0 || isPage(hPage) ? rc : setErr(RECERR::API_PARAMETER_ERR, "no such page");
+    if (!isPage(hPage))
+        return setErr(RECERR::API_PARAMETER_ERR, "no such page");
+    return classify(hDCProject, toU8(pageText((Page*)hPage)), bestClass, confidence, ppClassifyInfo, pnClassifyInfo, isClassified);
 }
 
 RECAPI RECERR_T kRecClassifyDocument(int32_t sid, void* hDCProject, const char* pFileName, int32_t nPage, void** phDCBestClass,

@@ -94,6 +94,9 @@ namespace CAPI.Tests
                 out IntPtr best, out uint confidence, out CLASSIFY_INFO[] infos, out bool classified));
             Assert.Equal(("Invoice", 100u, true), (ClassName(best), confidence, classified));
             Assert.Equal(new[] { 100u, 50u }, infos.Select(i => i.confidence));
+            Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPI.kRecClassifyPage(0, project, (IntPtr)1,
+                out best, out confidence, out infos, out classified));
+            Assert.Null(infos);
 
             RecAPI.kRecFreeImg(page);
             RecAPI.kRecCloseDCProject(project);
