@@ -18,7 +18,8 @@
 //   double, a string with \\, \n and \r escaped, or an array's elements joined by ','. Saving
 //   writes the setting and its subtree (the whole tree for handle 0): every value with save_all,
 //   else only values that differ from the default; STSF_NOSAVE settings are never written.
-//   Loading sets every known, writable setting the file names and skips unknown names.
+//   Loading sets every known, writable setting the file names and skips unknown names. The files
+//   are read and written through the IO-stream handler when it claims the name (stubs/recog.cpp).
 #include "recapi.h"
 
 #include <algorithm>
@@ -1076,11 +1077,10 @@ RECAPI RECERR_T kRecSettingSave(int32_t sid, void* sett, const char* filename, B
     auto it = colls.find(sid);
     if (!n || it == colls.end() || !filename)
         return setErr(RECERR::API_PARAMETER_ERR, "bad handle, settings collection or file name");
-    FILE* f = fopen(filename, append ? "ab" : "wb");
-    if (!f)
-        return setErr(RECERR::IMF_FILE_ERR, (std::string("cannot write ") + filename).c_str());
-    if (!append || ftell(f) == 0)
-        fputs("# settings of the engine stand-in, UTF-8: one \"dotted.name=value\" line each\n", f);
+    std::vector<uint8_t> had;
+    std::string text;
+    if (!append || !fileRead(filename, had) || had.empty())
+        text = "# settings of the engine stand-in, UTF-8: one \"dotted.name=value\" line each\n";
     std::vector<Node*> nodes;
     subtree(n, nodes);
     for (Node* m : nodes)
@@ -1089,10 +1089,9 @@ RECAPI RECERR_T kRecSettingSave(int32_t sid, void* sett, const char* filename, B
             continue;
         const Value& v = valueIn(it->second, m);
         if (save_all || !(v == m->def))
-            fprintf(f, "%s=%s\n", m->name.c_str(), escape(valueText(m, v)).c_str());
+            text += m->name + "=" + escape(valueText(m, v)) + "\n";
     }
-    bool failed = ferror(f) != 0;
-    if (fclose(f) != 0 || failed)
+    if (!fileWrite(filename, std::vector<uint8_t>(text.begin(), text.end()), append != 0))
         return setErr(RECERR::IMF_FILE_ERR, (std::string("cannot write ") + filename).c_str());
     return ok();
 }
@@ -1103,14 +1102,10 @@ RECAPI RECERR_T kRecSettingLoad(int32_t sid, const char* filename)
     auto it = colls.find(sid);
     if (it == colls.end() || !filename)
         return setErr(RECERR::API_PARAMETER_ERR, "bad settings collection or file name");
-    FILE* f = fopen(filename, "rb");
-    if (!f)
+    std::vector<uint8_t> data;
+    if (!fileRead(filename, data))
         return setErr(RECERR::IMF_FILE_ERR, (std::string("cannot read ") + filename).c_str());
-    std::string text;
-    char buf[4096];
-    for (size_t got; (got = fread(buf, 1, sizeof buf, f)) > 0;)
-        text.append(buf, got);
-    fclose(f);
+    std::string text(data.begin(), data.end());
     Collection loaded = it->second;
     for (std::string line : split(text, '\n'))
     {

@@ -392,6 +392,12 @@ namespace CAPI.Tests
                 Assert.False(File.Exists(doc));
                 Assert.Equal(RECERR.REC_OK, RecAPI.kRecProcessPages(sid, Path.Combine(dir, "batch.mem"), new[] { image }, null, null));
                 Assert.True(streams.files.ContainsKey(Path.Combine(dir, "batch.mem")));
+                // Settings files too: written, appended to (one heading) and read back through the handler.
+                string sts = Path.Combine(dir, "settings.mem");
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecSettingSave(sid, sts, true, false));
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecSettingSave(sid, sts, true, true));
+                Assert.Single(Encoding.UTF8.GetString(streams.files[sts]).Split('\n'), line => line.StartsWith("#"));
+                Assert.Equal(RECERR.REC_OK, RecAPI.kRecSettingLoad(sid, sts));
             }
             finally
             {
