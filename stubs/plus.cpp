@@ -6,12 +6,14 @@
 //   form template's name and attributes, and the found-text marks of its letters). Create writes the empty document (DOCOPEN_NEW refuses an
 //   existing file with IMF_FILE_ERR); insert, update, delete and move change the open document in
 //   memory; RecSaveDoc writes it to the file given (or to its own file when none is given);
-//   RecCloseDoc writes nothing. Insert and update store a copy of the caller's page; RecGetPage
-//   hands out a new copy the caller frees with kRecFreeImg. Page indices are zero-based; inserting
-//   at -1 or at the page count appends.
+//   RecCloseDoc writes nothing. Insert and update store a copy of the caller's page without its
+//   zones' check-word callbacks (as the file keeps none); RecGetPage hands out a new copy the
+//   caller frees with kRecFreeImg. Page indices are zero-based; inserting at -1 or at the page
+//   count appends.
 // - Page stores are kept per open document (not in its file): RecCreatePageStore keeps a copy of
-//   the page (an empty page for a null handle) under the store id, RecGetPageStore hands out that
-//   page itself (the document owns it), and RecFormatPageStore recognises it (recognizePage).
+//   the page (an empty page for a null handle; no check-word callbacks either) under the store
+//   id, RecGetPageStore hands out that page itself (the document owns it), and
+//   RecFormatPageStore recognises it (recognizePage).
 // - Page statistics: one page, its OCR zones (its user zones while not recognised), its letters,
 //   and the rejected ones (as stubs/recog.cpp counts them); no time is spent.
 // - Output formats: "TXT" (UTF-8 text of each page, a form feed between pages) and "HTML" (each
@@ -579,14 +581,6 @@ RECAPI RECERR_T RecGetPageCount(int32_t sid, void* hDoc, int32_t* nPages)
     return ok();
 }
 
-void forgetDocCheckWords()
-{
-    std::lock_guard<std::recursive_mutex> g(plusLock);
-    for (Doc* doc : docs)
-        for (DocPage& d : doc->pages)
-            forgetCheckWords(d.page);
-}
-
 RECAPI RECERR_T RecInsertPage(int32_t sid, void* hDoc, void* hPage, int32_t iPage)
 {
     std::lock_guard<std::recursive_mutex> g(plusLock);
@@ -598,6 +592,7 @@ RECAPI RECERR_T RecInsertPage(int32_t sid, void* hDoc, void* hPage, int32_t iPag
     if (iPage < 0 || iPage > (int32_t)doc->pages.size())
         return setErr(RECERR::API_INDEX_ERR, "page index out of range");
     doc->pages.insert(doc->pages.begin() + iPage, DocPage { *(Page*)hPage });
+    forgetCheckWords(doc->pages[iPage].page);
     return ok();
 }
 
@@ -610,6 +605,7 @@ RECAPI RECERR_T RecUpdatePage(int32_t sid, void* hDoc, int32_t iPage, void* hPag
     if (!inRange(doc, iPage))
         return setErr(RECERR::API_INDEX_ERR, "page index out of range");
     doc->pages[iPage] = DocPage { *(Page*)hPage };
+    forgetCheckWords(doc->pages[iPage].page);
     return ok();
 }
 
@@ -679,6 +675,7 @@ RECAPI RECERR_T RecCreatePageStore(int32_t sid, void* hDoc, int32_t storeId, voi
     Page* p = newPage();
     if (hPage)
         *p = *(Page*)hPage;
+    forgetCheckWords(*p);
     doc->stores[storeId] = p;
     return ok();
 }

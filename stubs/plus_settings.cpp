@@ -1,7 +1,6 @@
 // plus_settings.cpp - stand-in of the "plus" API's start, stop and settings calls (librecapiplus),
 // not the engine. The plain rules it applies:
-// - RecInitPlusW starts the kernel (kRecInit) and RecQuitPlus stops it (kRecQuit); both also
-//   forget the check-word callbacks of the open documents' pages.
+// - RecInitPlusW starts the kernel (kRecInit) and RecQuitPlus stops it (kRecQuit).
 // - RecSaveSettingsW writes every value of a collection to a settings file and RecLoadSettingsW
 //   reads one back (the kernel's settings file format); RecSetDefaultSettings resets every
 //   setting of a collection.
@@ -18,13 +17,11 @@ namespace
 
 RECAPI RECERR_T RecInitPlusW(const char16_t* companyName, const char16_t* productName)
 {
-    forgetDocCheckWords();
     return kRecInit(toU8(companyName ? companyName : u"").c_str(), toU8(productName ? productName : u"").c_str());
 }
 
 RECAPI RECERR_T RecQuitPlus()
 {
-    forgetDocCheckWords();
     return kRecQuit();
 }
 

@@ -414,12 +414,10 @@ bool isPage(void* h);
 void deletePage(Page* p);
 // The engine keeps no callback over its start and stop (the caller's library lets them all go):
 // kRecInit and kRecQuit forget every progress monitor (stubs/recog.cpp) and the check-word
-// callbacks of every live page's zones; the plus API's start and stop also those of its
-// documents' pages (stubs/plus.cpp).
+// callbacks of every live page's zones. Documents keep none (stubs/plus.cpp).
 void forgetMonitors();
 void forgetCheckWords();
 void forgetCheckWords(Page& page);
-void forgetDocCheckWords();
 
 // Settings of a collection by name (stubs/settings.cpp). The getters give dflt for an unknown name.
 int32_t stsGetInt(int32_t sid, const char* name, int32_t dflt = 0);

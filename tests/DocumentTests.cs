@@ -120,6 +120,16 @@ namespace CAPI.Tests
             }
         }
 
+        private class CountingCheck : CHECKWORD_CB
+        {
+            public int Words;
+
+            public override int CheckWordCallBack(string word, string section, int userdata)
+            {
+                return ++Words;
+            }
+        }
+
         [Fact]
         public void DocumentPagesAreKeptSavedAndReopened()
         {
@@ -142,6 +152,19 @@ namespace CAPI.Tests
             STATISTIC stat;
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPageStatistics(0, hDoc, 1, out stat));
             Assert.Equal(new[] { 1, 3 }, new[] { stat.nPages, stat.nLetters });
+
+            // A document's copy keeps no check-word callback: recognising it after the page is freed calls none.
+            IntPtr checkedPage = MakePage("ab"), copy;
+            CountingCheck check = new CountingCheck();
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecInsertZone(checkedPage, IMAGEINDEX.II_CURRENT, new ZONE { rectBBox = new RECT { right = 12, bottom = 16 }, type = ZONETYPE.WT_FLOW, chk_fn = check }, 0));
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(0, checkedPage));
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecInsertPage(0, hDoc, checkedPage, 2));
+            RecAPI.kRecFreeImg(checkedPage);
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPage(0, hDoc, 2, out copy));
+            Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(0, copy));
+            Assert.Equal(1, check.Words);
+            RecAPI.kRecFreeImg(copy);
+            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecDeletePage(0, hDoc, 2));
 
             // A page store keeps its own page; formatting it recognises that page.
             STATISTIC before, after;

@@ -131,22 +131,14 @@ namespace CAPI.Tests
             RecAPI.kRecGetLetters(page, IMAGEINDEX.II_CURRENT, out LETTER[] letters);
             Assert.Equal(new[] { 0u, 0u, RecAPI.RE_SUSPECT_WORD, RecAPI.RE_SUSPECT_WORD }, letters.Select(l => l.err));
 
-            // A restart forgets the check-word callback (of the page and of a document's copy) and the progress monitor.
-            string dir = NewDir();
-            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecCreateDoc(sid, Path.Combine(dir, "doc"), out IntPtr doc, DOCOPENMODE.DOCOPEN_REPLACE));
-            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecInsertPage(sid, doc, page, 0));
+            // A restart forgets the check-word callback and the progress monitor.
             Progress progress = new Progress();
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecSetCBProgMon(sid, progress));
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecQuitPlus());
             Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecInitPlus("Tests", "CAPI.Tests"));
-            Assert.Equal(RECERR.REC_OK, RecAPIPlus.RecGetPage(sid, doc, 0, out IntPtr copy));
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(sid, page));
-            Assert.Equal(RECERR.REC_OK, RecAPI.kRecRecognize(sid, copy));
             Assert.Equal((2, 0), (words.seen.Count, progress.seen.Count));
-            RecAPIPlus.RecCloseDoc(sid, doc);
-            RecAPI.kRecFreeImg(copy);
             RecAPI.kRecFreeImg(page);
-            Directory.Delete(dir, true);
         }
 
         class Progress : PROGMON_CB
