@@ -533,6 +533,12 @@ namespace OmniPageCSDK.CAPI
                 rc = _kRecGetImgArea(sid, hPageIn, iiImg, IntPtr.Zero, IntPtr.Zero, pImg, out r_ptr);
             }
 
+            // On failure no native buffer is copied or freed, and the caller gets a null array.
+            if (rc != RECERR.REC_OK)
+            {
+                pBitmap = null;
+                return rc;
+            }
 
             // The buffer size is stride times height. For example, 1700 bytes per line and 2200
             // rows give 3,740,000 bytes. These values come from the IMG_INFO filled in by the
@@ -866,6 +872,12 @@ namespace OmniPageCSDK.CAPI
             else
             {
                 rc = _kRecRotateImgArea(sid, hPage, iiImg, IntPtr.Zero, Rotation, pImg, out r_ptr);
+            }
+            // As in kRecGetImgArea, a failure copies and frees nothing and gives a null array.
+            if (rc != RECERR.REC_OK)
+            {
+                ppBitmap = null;
+                return rc;
             }
 
             // The size is stride times height, as in kRecGetImgArea.

@@ -916,14 +916,10 @@ RECAPI RECERR_T kRecGetImgArea(int32_t sid, void* hPageIn, int32_t iiImg, const 
 {
     std::lock_guard<std::mutex> g(imgLock);
     Img a;
+    *ppBitmap = nullptr;
     RECERR_T rc = getArea(sid, hPageIn, iiImg, pSrcRect, pDstSize, stsGetInt(sid, "Kernel.Img.StretchMode", IMG_STRETCHMODE::STRETCH_DELETE), a);
     if (rc < 0)
-    {
-        // The wrapper copies BytesPerLine * height bytes from the buffer whatever the result.
-        fillInfo(Img(), 0, pImg);
-        *ppBitmap = recAlloc(0);
         return rc;
-    }
     *ppBitmap = pack(a, sessionFormat(sid), pImg);
     return ok();
 }
@@ -989,15 +985,11 @@ RECAPI RECERR_T kRecRotateImgArea(int32_t sid, void* hPage, int32_t iiImg, const
 {
     std::lock_guard<std::mutex> g(imgLock);
     Img a;
+    *ppBitmap = nullptr;
     RECERR_T rc = Rotation < IMG_ROTATE::ROT_NO || Rotation > IMG_ROTATE::ROT_FLIP ? setErr(RECERR::API_PARAMETER_ERR, "unknown rotation")
                   : getArea(sid, hPage, iiImg, pSrcRect, nullptr, IMG_STRETCHMODE::STRETCH_DELETE, a);
     if (rc < 0)
-    {
-        // The wrapper copies BytesPerLine * height bytes from the buffer whatever the result.
-        fillInfo(Img(), 0, pImg);
-        *ppBitmap = recAlloc(0);
         return rc;
-    }
     *ppBitmap = pack(rotate(a, Rotation), sessionFormat(sid), pImg);
     return ok();
 }

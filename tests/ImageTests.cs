@@ -178,6 +178,8 @@ namespace CAPI.Tests
             }
             Ok(RecAPI.kRecRotateImgArea(Sid(), page, CUR, R(1, 0, 3, 2), IMG_ROTATE.ROT_LEFT, out IMG_INFO bi, out SKBitmap bmp));
             Assert.Equal((2, 2, 6), (bmp.Width, bmp.Height, (int)BmpPx(bmp, 1, 0)[0]));
+            Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPI.kRecRotateImgArea(Sid(), page, CUR, R(5, 5, 7, 7), IMG_ROTATE.ROT_LEFT, out bi, out byte[] none));
+            Assert.Null(none);
 
             IntPtr dst = Load(4, 4, 24, (x, y) => new byte[] { 200, 200, 200 });
             RECT r = R(1, 1, 3, 3);
@@ -376,7 +378,7 @@ namespace CAPI.Tests
             IMG_INFO info = new IMG_INFO { Size = new SIZE(2, 2), BitsPerPixel = 16, BytesPerLine = 4 };
             Assert.Equal(RECERR.IMG_BITSPERPIXEL_ERR, RecAPI.kRecLoadImgM(Sid(), Marshal.AllocHGlobal(8), info, out IntPtr none));
             Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPI.kRecGetImgArea(Sid(), new IntPtr(8), CUR, out info, out byte[] buf));
-            Assert.Empty(buf);
+            Assert.Null(buf);
 
             string junk = Path.GetTempFileName();
             File.WriteAllBytes(junk, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
