@@ -1813,7 +1813,7 @@ namespace OmniPageCSDK.ArgTypes
         /// </summary>
         public LETTERINFO info;
         /// <summary>
-        /// Error level in the low seven bits, with the RE_SUSPECT flags.
+        /// Error level in the low six bits, with the RE_SUSPECT flags.
         /// </summary>
         public uint err;
         /// <summary>

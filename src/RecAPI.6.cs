@@ -65,10 +65,9 @@ namespace OmniPageCSDK.CAPI
         public static readonly uint RE_SUSPECT_WORD = (uint)1 << 7;
         public static readonly uint RE_SUSPECT_THR = (uint)1 << 6;
         /// <summary>
-        /// Low seven bits carry the error level; bits 6 and 7 also serve as the suspect flags
-        /// above.
+        /// Low six bits carry the error level; bits 6 and 7 are the suspect flags above.
         /// </summary>
-        public static readonly uint RE_ERROR_LEVEL_MASK = ((uint)1 << 7) - 1;
+        public static readonly uint RE_ERROR_LEVEL_MASK = ((uint)1 << 6) - 1;
 
         public static readonly uint INFINITE = 0xffffffff;
 

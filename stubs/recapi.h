@@ -462,7 +462,7 @@ bool fileWrite(const std::string& path, const std::vector<uint8_t>& data, bool a
 // Recognition (stubs/recog.cpp): makes the OCR zones, gives letters to zones, calls the
 // progress monitor of sid and the zones' check-word callbacks.
 RECERR_T recognizePage(int32_t sid, Page* page);
-// A letter is rejected when its error level is above 63 or its code is the session's rejected symbol.
+// A letter is rejected when its err has the RE_SUSPECT_THR bit or its code is the session's rejected symbol.
 bool isRejected(int32_t sid, const LETTER& l);
 // A page's text: its letters in order, a line end after letters with LI_LINEEND.
 std::u16string pageText(const Page* page);

@@ -14,8 +14,8 @@
 //   zone's check-word callback gets each word with the zone's chk_sect and userdata, and an answer
 //   of 0 sets RE_SUSPECT_WORD (bit 7) in the err of the word's letters.
 // - Statistics per session: pages, OCR zones, letters and rejected letters recognised, and the
-//   milliseconds spent. A letter is rejected when its error level (err & 0x7F) is above 63 (the
-//   RE_SUSPECT_THR bit) or its code is the Kernel.Chr.Rejected character.
+//   milliseconds spent. A letter is rejected when its err has the RE_SUSPECT_THR bit (bit 6; the
+//   error level is err & 0x3F) or its code is the Kernel.Chr.Rejected character.
 // - The choice string holds each letter's own code as its one alternative, entries laid out as
 //   GETALLALTERNATIVES reads them (length, characters, 0). The suggestion string holds one entry
 //   per word, the word itself, given to each of its letters. A typeface cannot be told from
@@ -61,8 +61,7 @@ namespace
     }
 
     constexpr uint32_t RE_SUSPECT_WORD = 1u << 7;
-    constexpr uint32_t RE_ERROR_LEVEL_MASK = 0x7Fu;
-    constexpr int32_t REJECT_LEVEL = 63;
+    constexpr uint32_t RE_SUSPECT_THR = 1u << 6;
 
     struct Monitor
     {
@@ -346,7 +345,7 @@ RECAPI RECERR_T kRecSetIOStreamCB(const IOSTREAM_CB* api)
 
 bool isRejected(int32_t sid, const LETTER& l)
 {
-    return (int32_t)(l.err & RE_ERROR_LEVEL_MASK) > REJECT_LEVEL || l.code == (char16_t)stsGetInt(sid, "Kernel.Chr.Rejected", 0xFFFD);
+    return (l.err & RE_SUSPECT_THR) != 0 || l.code == (char16_t)stsGetInt(sid, "Kernel.Chr.Rejected", 0xFFFD);
 }
 
 RECERR_T recognizePage(int32_t sid, Page* page)

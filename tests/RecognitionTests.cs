@@ -210,6 +210,9 @@ namespace CAPI.Tests
                 Assert.Equal(1, after.nZones - before.nZones);
                 Assert.Equal(4, after.nLetters - before.nLetters);
                 Assert.Equal(2, after.nRejected - before.nRejected);
+                // 70 is error level 6 with the RE_SUSPECT_THR flag.
+                RecAPI.kRecGetLetters(page, IMAGEINDEX.II_CURRENT, out letters);
+                Assert.Equal((6u, RecAPI.RE_SUSPECT_THR), (letters[1].err & RecAPI.RE_ERROR_LEVEL_MASK, letters[1].err & RecAPI.RE_SUSPECT_THR));
                 RecAPI.kRecFreeImg(page);
             }
         }

@@ -305,7 +305,7 @@ namespace CAPI.Tests
         public void CombCellsFteAndFormRecognitionState()
         {
             Engine.Start();
-            // Rejected as the statistics count it: an error level above 63, not any nonzero err.
+            // Rejected as the statistics count it: the RE_SUSPECT_THR bit, not any nonzero err.
             LETTER[] code = Word("XYZW", 20, 60);
             code[1].err = 5;
             code[2].err = 70;
