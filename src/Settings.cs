@@ -1306,6 +1306,10 @@ namespace OmniPageCSDK.CAPI
 		{
 			int numberOfElements;
 			ArgTypes.RECERR ret = RecAPI.kRecSettingGetNumberOfEnumElements(settingHandle, out numberOfElements);
+			if (ret != ArgTypes.RECERR.OK)
+			{
+				throw new SettingException(ret);
+			}
 			ArgTypes.SEnumTypeElement[] elements = new ArgTypes.SEnumTypeElement[numberOfElements];
 			for (int i = 0; i < numberOfElements; ++i)
 			{
