@@ -207,8 +207,8 @@ namespace OmniPageCSDK.CAPI
 
         public static RECERR kRecGetAutoBarTypes(int sid, out BAR_ENA[] pBarEna)
         {
-            // The array has a fixed 41 entries for the native call to fill.
-            pBarEna = new BAR_ENA[41];
+            // The array has BOUNDARIES entries, one per bar type, for the native call to fill.
+            pBarEna = new BAR_ENA[(int)BAR_TYPE.BOUNDARIES];
             return _kRecGetAutoBarTypes(sid, pBarEna);
         }
 
@@ -229,7 +229,7 @@ namespace OmniPageCSDK.CAPI
             try
             {
                 pScanners = new string[iNumScanners];
-                IntPtr pptr = pScannersPtr;;
+                IntPtr pptr = pScannersPtr;
                 for (int i = 0; i < iNumScanners; i++)
                 {
                     pScanners[i] = Marshal.PtrToStringUni(pptr);
@@ -404,12 +404,12 @@ namespace OmniPageCSDK.CAPI
             {
                 // The delegate is held in a local for the whole native call so it stays reachable
                 // while native code may invoke it.
-                ArgTypes.ONETOUCH_CB.CallBackDelegate callbackPtr = null;
+                ArgTypes.ONETOUCH_CB.CallBackDelegate callbackDelegate = null;
                 if (callback != null)
                 {
-                    callbackPtr = new ArgTypes.ONETOUCH_CB.CallBackDelegate(callback.OneTouchCallBack);
+                    callbackDelegate = new ArgTypes.ONETOUCH_CB.CallBackDelegate(callback.OneTouchCallBack);
                 }
-                rc = _kRecScanPages(sid, pImgFile, ImgFileFormat, callbackPtr, IntPtr.Zero);
+                rc = _kRecScanPages(sid, pImgFile, ImgFileFormat, callbackDelegate, IntPtr.Zero);
             }
             return rc;
         }
@@ -548,22 +548,22 @@ namespace OmniPageCSDK.CAPI
 
         public static RECERR kRecSettingGetSymbolic(int sid, IntPtr sett, out string the_value)
         {
-            uint iLenth = 32;
+            uint iLength = 32;
             StringBuilder builder = new StringBuilder(32);
-            RECERR rc = _kRecSettingGetSymbolic(sid, sett, builder, ref iLenth);
+            RECERR rc = _kRecSettingGetSymbolic(sid, sett, builder, ref iLength);
             // A parameter error is taken as "buffer too small": the needed length comes back in
-            // iLenth and the call is retried once with a larger builder.
+            // iLength and the call is retried once with a larger builder.
             if (rc == RECERR.STSMN_PARAMETER_ERR)
             {
                 // If the builder cannot grow to the needed length the output is null and the error
                 // is returned.
-                if (builder.EnsureCapacity((int)iLenth) < iLenth)
+                if (builder.EnsureCapacity((int)iLength) < iLength)
                 {
                     the_value = null;
                     return rc;
                 }
                 // The retry passes the length reported by the first call.
-                rc = _kRecSettingGetSymbolic(sid, sett, builder, ref iLenth);
+                rc = _kRecSettingGetSymbolic(sid, sett, builder, ref iLength);
             }
             the_value = builder.ToString();
             return rc;

@@ -213,7 +213,7 @@ namespace OmniPageCSDK.CAPI
         /// <param name="iiImg">The image index specifying which image is to be copied: 
         /// Main, Color, Gray or Ruler (See ImageIndex)
         /// </param>
-        /// <param name="hasRect">Specify if lpSrcRect is null. If it is not null this should be true.
+        /// <param name="hasRect">Specify if pSrcRect is null. If it is not null this should be true.
         /// If it is null this should be false.
         /// </param>
         /// <param name="pSrcRect">Area of source image to be copied (NULL to use full image area)</param>
@@ -478,7 +478,7 @@ namespace OmniPageCSDK.CAPI
         /// </summary>
         public static UInt32 REC_ARGB(int a, int r, int g, int b)
         {
-            return (UInt32)REC_RGBA(r, g, b, a);
+            return REC_RGBA(r, g, b, a);
         }
         public static UInt32 REC_RGBA(int r, int g, int b, int a)
         {

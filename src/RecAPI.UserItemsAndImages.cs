@@ -128,8 +128,7 @@ namespace OmniPageCSDK.CAPI
         {
             // IntPtr.Zero is passed as the section pointer, so the item is added without a section
             // name.
-            IntPtr section = IntPtr.Zero;
-            return _kRecAddItemUD(sid, section, pUDitem, itemattrib);
+            return _kRecAddItemUD(sid, IntPtr.Zero, pUDitem, itemattrib);
         }
 
         #endregion
@@ -174,8 +173,7 @@ namespace OmniPageCSDK.CAPI
         {
             // IntPtr.Zero is passed as the section pointer, matching how kRecAddItemUD adds items
             // without a section.
-            IntPtr section = IntPtr.Zero;
-            return _kRecDeleteItemUD(sid, section, pUDitem, itemattrib);
+            return _kRecDeleteItemUD(sid, IntPtr.Zero, pUDitem, itemattrib);
         }
 
         #endregion
@@ -255,11 +253,11 @@ namespace OmniPageCSDK.CAPI
         /// <returns></returns>
         public static RECERR kRecFreeImg(IntPtr hPage)
         {
-            Dictionary<CHECKWORD_CB.CallBackDelegate, bool> lw;
+            Dictionary<CHECKWORD_CB.CallBackDelegate, bool> removedCallbacks;
             // Callback delegates registered for this page handle are dropped before the page
             // itself is freed, so the dictionary no longer keeps them alive. A missing entry is
             // not an error.
-            checkWordCallBacks.TryRemove(hPage, out lw);
+            checkWordCallBacks.TryRemove(hPage, out removedCallbacks);
 
             return _kRecFreeImg(hPage);
         }
@@ -422,7 +420,6 @@ namespace OmniPageCSDK.CAPI
 
             switch (pBitmap.ColorType)
             {
-                /////  没处理  Rgb565Color,
                 case SKColorType.Rgba8888:
                 case SKColorType.Rgb888x:
                     rgb = IMG_RGBORDER.COLOR_RGB;
@@ -598,10 +595,10 @@ namespace OmniPageCSDK.CAPI
         /// <param name="pImg"></param>
         /// <param name="lineorder"></param>
         /// <param name="rgborder"></param>
-        /// <param name="byteArray"></param>
+        /// <param name="pPixels"></param>
         /// <param name="bmp"></param>
         /// <returns></returns>
-        private static RECERR ConvertImg2Bitmap(IMG_INFO pImg, IMG_LINEORDER lineorder, IMG_RGBORDER rgborder, IntPtr byteArray, out SKBitmap bmp)
+        private static RECERR ConvertImg2Bitmap(IMG_INFO pImg, IMG_LINEORDER lineorder, IMG_RGBORDER rgborder, IntPtr pPixels, out SKBitmap bmp)
         {
             RECERR rc = RECERR.REC_OK;
 
@@ -650,7 +647,7 @@ namespace OmniPageCSDK.CAPI
             {
                 // The copy length is the bitmap's full pixel size, which is stride times height.
                 // The source buffer must hold at least that many bytes.
-                Buffer.MemoryCopy(byteArray.ToPointer(), bmpPtr.ToPointer(), outLength.ToInt32(), outLength.ToInt32());
+                Buffer.MemoryCopy(pPixels.ToPointer(), bmpPtr.ToPointer(), outLength.ToInt32(), outLength.ToInt32());
             }
 
             return rc;
@@ -675,7 +672,7 @@ namespace OmniPageCSDK.CAPI
                                          out IMG_INFO pImg, out SKBitmap bmp)
         {
             bmp = null;
-            IntPtr array;
+            IntPtr pPixels;
             IMG_LINEORDER lineorder;
             IMG_RGBORDER rgborder;
             IMG_PADDING padding;
@@ -692,8 +689,8 @@ namespace OmniPageCSDK.CAPI
             }
 
             // isConvert is passed as false only for 8-bit, non-palette images when the session
-            // line order is 0. In every other case it is true.
-            if (rc == RECERR.REC_OK && pImg.BitsPerPixel == 8 && !pImg.IsPalette && lineorder == 0)
+            // line order is TOP_DOWN. In every other case it is true.
+            if (rc == RECERR.REC_OK && pImg.BitsPerPixel == 8 && !pImg.IsPalette && lineorder == IMG_LINEORDER.TOP_DOWN)
             {
                 isConvert = false;
             }
@@ -707,39 +704,39 @@ namespace OmniPageCSDK.CAPI
                     rc = _kRecGetImgAreaEx(sid, hPageIn, iiImg,
                             ref pSrcRect, ref pDstSize, IMG_STRETCHMODE.STRETCH_DELETE,
                             IMG_LINEORDER.TOP_DOWN, IMG_RGBORDER.COLOR_BGRA, isConvert,
-                            IMG_PADDING.PAD_DWORDBOUNDARY, pImg, out array);
+                            IMG_PADDING.PAD_DWORDBOUNDARY, pImg, out pPixels);
                 }
                 else if (hasRect)
                 {
                     rc = _kRecGetImgAreaEx(sid, hPageIn, iiImg, ref pSrcRect, IntPtr.Zero,
                             IMG_STRETCHMODE.STRETCH_DELETE, IMG_LINEORDER.TOP_DOWN,
                             IMG_RGBORDER.COLOR_BGRA, isConvert, IMG_PADDING.PAD_DWORDBOUNDARY,
-                            pImg, out array);
+                            pImg, out pPixels);
                 }
                 else if (hasSize)
                 {
                     rc = _kRecGetImgAreaEx(sid, hPageIn, iiImg, IntPtr.Zero, ref pDstSize,
                             IMG_STRETCHMODE.STRETCH_DELETE, IMG_LINEORDER.TOP_DOWN,
                             IMG_RGBORDER.COLOR_BGRA, isConvert, IMG_PADDING.PAD_DWORDBOUNDARY,
-                            pImg, out array);
+                            pImg, out pPixels);
                 }
                 else
                 {
                     rc = _kRecGetImgAreaEx(sid, hPageIn, iiImg,
                             IntPtr.Zero, IntPtr.Zero, IMG_STRETCHMODE.STRETCH_DELETE,
                             IMG_LINEORDER.TOP_DOWN, IMG_RGBORDER.COLOR_BGRA, isConvert,
-                            IMG_PADDING.PAD_DWORDBOUNDARY, pImg, out array);
+                            IMG_PADDING.PAD_DWORDBOUNDARY, pImg, out pPixels);
                 }
 
                 if (rc == RECERR.REC_OK)
                 {
                     // 格式转换
-                    rc = ConvertImg2Bitmap(pImg, IMG_LINEORDER.TOP_DOWN, IMG_RGBORDER.COLOR_BGRA, array, out bmp);
+                    rc = ConvertImg2Bitmap(pImg, IMG_LINEORDER.TOP_DOWN, IMG_RGBORDER.COLOR_BGRA, pPixels, out bmp);
                 }
 
                 // The native buffer is freed even when conversion fails. When conversion succeeds,
                 // the bitmap already holds its own copy of the pixels.
-                _kRecFree(array);
+                _kRecFree(pPixels);
             }
 
             return rc;

@@ -610,9 +610,9 @@ namespace OmniPageCSDK.CAPI
         /// <returns></returns>
         public static RECERR kRecSetZoneBarTypes(IntPtr hPage, int nZone, [In] BAR_ENA[] pBarEna, Boolean BarBinary)
         {
-            // The engine expects at least 41 barcode flags. A shorter array is rejected before the
+            // The engine expects at least BOUNDARIES barcode flags. A shorter array is rejected before the
             // call.
-            if (pBarEna.Length < 41) return RECERR.API_PARAMETER_ERR;
+            if (pBarEna.Length < (int)BAR_TYPE.BOUNDARIES) return RECERR.API_PARAMETER_ERR;
             return _kRecSetZoneBarTypes(hPage, nZone, pBarEna, BarBinary);
         }
 
@@ -628,10 +628,9 @@ namespace OmniPageCSDK.CAPI
         /// <returns></returns>
         public static RECERR kRecGetZoneBarTypes(int sid, IntPtr hPage, int nZone, out BAR_ENA[] pBarEna, out bool BarBinary, out bool bZonelevel)
         {
-            // 41 matches the minimum length accepted by kRecSetZoneBarTypes. The engine fills this
-            // array in place.
-            int barenaLen = 41;
-            pBarEna = new BAR_ENA[barenaLen];
+            // BOUNDARIES matches the minimum length accepted by kRecSetZoneBarTypes. The engine fills
+            // this array in place.
+            pBarEna = new BAR_ENA[(int)BAR_TYPE.BOUNDARIES];
             return _kRecGetZoneBarTypes(sid, hPage, nZone, pBarEna, out BarBinary, out bZonelevel);
         }
 
@@ -647,9 +646,8 @@ namespace OmniPageCSDK.CAPI
         /// <returns></returns>
         public static RECERR kRecGetOCRZoneBarTypes(int sid, IntPtr hPage, int nZone, out BAR_ENA[] pBarEna, out bool BarBinary, out bool bZonelevel)
         {
-            // Same fixed length of 41 as kRecGetZoneBarTypes.
-            int barenaLen = 41;
-            pBarEna = new BAR_ENA[barenaLen];
+            // Same fixed length of BOUNDARIES as kRecGetZoneBarTypes.
+            pBarEna = new BAR_ENA[(int)BAR_TYPE.BOUNDARIES];
             return _kRecGetOCRZoneBarTypes(sid, hPage, nZone, pBarEna, out BarBinary, out bZonelevel);
         }
 

@@ -19,7 +19,7 @@ namespace OmniPageCSDK.CAPI
 		#region MoveMemory helpers
 
         /// <summary>
-        /// Copies elements from the source pointer (src) to the destination array (dst) 
+        /// Copies elements from the source pointer (src) to the destination array (dest) 
         /// while maintaining system safety.
         /// </summary>
         private static void MoveMemory([Out]RECT[] dest, IntPtr src, int size)
@@ -40,7 +40,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// Copies elements from the source pointer (src) to the destination array (dst) 
+        /// Copies elements from the source pointer (src) to the destination array (dest) 
         /// while maintaining system safety.
         /// </summary>
         private static void MoveMemory([Out]POINT[] dest, IntPtr src, int size)
@@ -57,7 +57,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// Copies elements from the source pointer (src) to the destination array (dst) 
+        /// Copies elements from the source pointer (src) to the destination array (dest) 
         /// while maintaining system safety.
         /// </summary>
         private static void MoveMemory([Out]UInt32[] dest, IntPtr src, int size)
@@ -74,7 +74,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// Copies elements from the source pointer (src) to the destination array (dst) 
+        /// Copies elements from the source pointer (src) to the destination array (dest) 
         /// while maintaining system safety.
         /// </summary>
         private static void MoveMemory([Out]KRECMODULEINFO[] dest, IntPtr src, int size)
@@ -92,7 +92,7 @@ namespace OmniPageCSDK.CAPI
 
 
         /// <summary>
-        /// Copies elements from a source array (src) to a destination pointer (dst) 
+        /// Copies elements from a source array (src) to a destination pointer (dest) 
         /// while maintaining system safety.
         /// </summary>
         private static void MoveMemory(IntPtr dest, [In]RECT[] src, int size)
@@ -112,7 +112,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// Copies elements from a source pointer (src) to a destination pointer (dst) 
+        /// Copies elements from a source pointer (src) to a destination pointer (dest) 
         /// while maintaining system safety.
         /// </summary>
         private static void MoveMemory(IntPtr dest, IntPtr src, int size)
@@ -246,11 +246,11 @@ namespace OmniPageCSDK.CAPI
                 return RECERR.API_PARAMETER_ERR;
             }
 
-	        IntPtr b;
-	        RECERR rc = _kRecGetBarTypeName(Bartype, out b);
+	        IntPtr pName;
+	        RECERR rc = _kRecGetBarTypeName(Bartype, out pName);
 
             // The bar name comes back as a native ANSI string pointer, not a caller buffer.
-            pBarname = Marshal.PtrToStringAnsi(b);
+            pBarname = Marshal.PtrToStringAnsi(pName);
             return rc;
         }
 
@@ -500,20 +500,20 @@ namespace OmniPageCSDK.CAPI
             List<string> codepagelist = new List<string>();
             codepages = null;
 
-            string pCodePageNameBuilder;
+            string codePageName;
             // If even the first entry fails, that code is returned and codepages stays null.
-            RECERR ret = kRecGetFirstCodePage(out pCodePageNameBuilder);
+            RECERR ret = kRecGetFirstCodePage(out codePageName);
             if (ret != RECERR.REC_OK)
             {
                 return ret;
             }
-            codepagelist.Add(pCodePageNameBuilder.ToString());
+            codepagelist.Add(codePageName);
             do
             {
-                ret = kRecGetNextCodePage(out pCodePageNameBuilder);
+                ret = kRecGetNextCodePage(out codePageName);
                 if (ret == RECERR.REC_OK)
                 {
-                    codepagelist.Add(pCodePageNameBuilder.ToString());
+                    codepagelist.Add(codePageName);
                 }
             } while (ret == RECERR.REC_OK);
 
@@ -531,9 +531,9 @@ namespace OmniPageCSDK.CAPI
         {
             // The in/out length always starts as the full length of pChar, whatever value the
             // caller passed in pBuffLen.
-            UIntPtr dummy = new UIntPtr((ulong)pChar.Length);
-            RECERR ret = _kRecConvertCodePage2Unicode(sid, pChar, ref dummy, out pUniCode);
-            pBuffLen = dummy;
+            UIntPtr buffLen = new UIntPtr((ulong)pChar.Length);
+            RECERR ret = _kRecConvertCodePage2Unicode(sid, pChar, ref buffLen, out pUniCode);
+            pBuffLen = buffLen;
 
             return ret;
         }
@@ -542,14 +542,14 @@ namespace OmniPageCSDK.CAPI
         {
             // The in/out size starts at 4 bytes, and on return it holds the number of bytes
             // actually written.
-            UIntPtr result = new UIntPtr(sizeof(UInt32)); // max number of bytes for a Unicode character (for now)
-            byte[] r = new byte[sizeof(UInt32)];
+            UIntPtr nBytes = new UIntPtr(sizeof(UInt32)); // max number of bytes for a Unicode character (for now)
+            byte[] buffer = new byte[sizeof(UInt32)];
 
-            RECERR ret = _kRecConvertUnicode2CodePage(sid, UniCode, r, ref result);
-            // Only the bytes reported as written are copied. For example, a result of 2 gives a
+            RECERR ret = _kRecConvertUnicode2CodePage(sid, UniCode, buffer, ref nBytes);
+            // Only the bytes reported as written are copied. For example, a count of 2 gives a
             // two-byte array.
-            pExport = new byte[(uint)result];
-            Array.Copy(r, pExport, (uint)result);
+            pExport = new byte[(uint)nBytes];
+            Array.Copy(buffer, pExport, (uint)nBytes);
 
             return ret;
         }
@@ -664,19 +664,19 @@ namespace OmniPageCSDK.CAPI
             List<LANGUAGES> lslist = new List<LANGUAGES>();
             spelllangs = null;
 
-            LANGUAGES pSpellLanguageBuilder;
-            RECERR ret = kRecGetFirstSpellLanguage(out pSpellLanguageBuilder);
+            LANGUAGES spellLang;
+            RECERR ret = kRecGetFirstSpellLanguage(out spellLang);
             if (ret != RECERR.REC_OK)
             {
                 return ret;
             }
-            lslist.Add(pSpellLanguageBuilder);
+            lslist.Add(spellLang);
             do
             {
-                ret = kRecGetNextSpellLanguage(out pSpellLanguageBuilder);
+                ret = kRecGetNextSpellLanguage(out spellLang);
                 if (ret == RECERR.REC_OK)
                 {
-                    lslist.Add(pSpellLanguageBuilder);
+                    lslist.Add(spellLang);
                 }
             } while (ret == RECERR.REC_OK);
 
@@ -720,22 +720,22 @@ namespace OmniPageCSDK.CAPI
             vertdictlangs = null;
             vertdicts = null;
 
-            string pVDictDescriptionBuilder;
-            LANGUAGES pLanguageBuilder;
-            RECERR ret = kRecGetFirstVerticalDict(out pLanguageBuilder, out pVDictDescriptionBuilder);
+            string dictDesc;
+            LANGUAGES dictLang;
+            RECERR ret = kRecGetFirstVerticalDict(out dictLang, out dictDesc);
             if (ret != RECERR.REC_OK)
             {
                 return ret;
             }
-            vertdictslist.Add(pVDictDescriptionBuilder.ToString());
-            vertdictslangslist.Add(pLanguageBuilder);
+            vertdictslist.Add(dictDesc);
+            vertdictslangslist.Add(dictLang);
             do
             {
-                ret = kRecGetNextVerticalDict(out pLanguageBuilder, out pVDictDescriptionBuilder);
+                ret = kRecGetNextVerticalDict(out dictLang, out dictDesc);
                 if (ret == RECERR.REC_OK)
                 {
-                    vertdictslist.Add(pVDictDescriptionBuilder.ToString());
-                    vertdictslangslist.Add(pLanguageBuilder);
+                    vertdictslist.Add(dictDesc);
+                    vertdictslangslist.Add(dictLang);
                 }
             } while (ret == RECERR.REC_OK);
 
@@ -775,7 +775,7 @@ namespace OmniPageCSDK.CAPI
                     }
                     vd[i].desc = name[i];
                 }
-                return _kRecSetVerticalDictionaries(sid, vd, (Int32)vd.Length);
+                return _kRecSetVerticalDictionaries(sid, vd, vd.Length);
             }
         }
         
@@ -867,19 +867,19 @@ namespace OmniPageCSDK.CAPI
             List<String> sectionnameslist = new List<String>();
             sectionnames = null;
 
-            string pSectionDescriptionBuilder;
-            RECERR ret = kRecGetFirstSectionUD(sid, out pSectionDescriptionBuilder);
+            string section;
+            RECERR ret = kRecGetFirstSectionUD(sid, out section);
             if (ret != RECERR.REC_OK)
             {
                 return ret;
             }
-            sectionnameslist.Add(pSectionDescriptionBuilder.ToString());
+            sectionnameslist.Add(section);
             do
             {
-                ret = kRecGetNextSectionUD(sid, out pSectionDescriptionBuilder);
+                ret = kRecGetNextSectionUD(sid, out section);
                 if (ret == RECERR.REC_OK)
                 {
-                    sectionnameslist.Add(pSectionDescriptionBuilder.ToString());
+                    sectionnameslist.Add(section);
                 }
             } while (ret == RECERR.REC_OK);
 

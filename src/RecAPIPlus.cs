@@ -366,8 +366,7 @@ namespace OmniPageCSDK.CAPI
                 Marshal.PtrToStructure(nextPErr, rppError);
                 nextPErr = rppError.next;
 
-                RPPERROR publicError= new RPPERROR { rc = rppError.rc, obj = rppError.obj, page = rppError.page };
-                ErrorList.Add(publicError);
+                ErrorList.Add(new RPPERROR { rc = rppError.rc, obj = rppError.obj, page = rppError.page });
             }
 
             rppErrs = ErrorList.ToArray();
@@ -562,13 +561,13 @@ namespace OmniPageCSDK.CAPI
         {
             // The output template buffer is fixed at 1024 characters, and its capacity is passed
             // as a character count, unlike the byte counts used for the output-format calls.
-            StringBuilder t = new StringBuilder(1024);
+            StringBuilder outTemplateBuffer = new StringBuilder(1024);
 
             var rc = _RecSETDialogW(hWnd, sid, hDoc, indices,
                 indices == null ? 0 : indices.Length,
-                settemplate, t, t.Capacity);
+                settemplate, outTemplateBuffer, outTemplateBuffer.Capacity);
 
-            outtemplate = t.ToString();
+            outtemplate = outTemplateBuffer.ToString();
             return rc;
         }
 

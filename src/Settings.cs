@@ -4471,7 +4471,7 @@ namespace OmniPageCSDK.CAPI
 		[SecuritySafeCritical]
 		private void SetBarTypesInternal(IEnumerable<ArgTypes.BAR_TYPE> barTypes)
 		{
-			bool[] bars = new bool[41];
+			bool[] bars = new bool[(int)ArgTypes.BAR_TYPE.BOUNDARIES];
 			if (barTypes != null)
 			{
 				foreach (ArgTypes.BAR_TYPE bar in barTypes)
