@@ -21,7 +21,7 @@ namespace OmniPageCSDK.CAPI
     ///                 \
     ///          OmniPageCSDK.DLL
     /// 
-    /// You need to change the path of the native dlls declared by DllImport at the begin of the file,
+    /// You need to change the path of the native dlls declared by DllImport in RecAPI.Imports.cs,
     /// which shall be adapted to the different dependency of .NET applications,
     /// because .NET application will NOT ONLY search the path by LoadLibrary(). Normally, you will 
     /// copy the dependency DLLs into the current executable directory, that's easy.
@@ -650,9 +650,7 @@ namespace OmniPageCSDK.CAPI
         {
             // A single handle is wrapped in a one-element array, and the count 1 is passed
             // explicitly with no terminator.
-            IntPtr[] ptr = new IntPtr[] {ahPage};
-
-            return _kRecConvert2DTXT(sid, ptr, 1, pFilename);
+            return _kRecConvert2DTXT(sid, new IntPtr[] { ahPage }, 1, pFilename);
         }
         /// <summary>
         /// Converts the document in memory as KREC API to text file.
@@ -676,9 +674,7 @@ namespace OmniPageCSDK.CAPI
         /// <returns>Returns API status code according to RECERR.</returns>
         public static RECERR kRecConvert2DTXTEx(Int32 sid, IntPtr ahPage, IMAGEINDEX iiImg, String pFilename)
         {
-            IntPtr[] ptr = new IntPtr[] { ahPage };
-
-            return _kRecConvert2DTXTEx(sid, ptr, 1, iiImg, pFilename); 
+            return _kRecConvert2DTXTEx(sid, new IntPtr[] { ahPage }, 1, iiImg, pFilename); 
         }
 
         /// <summary>
@@ -1066,15 +1062,13 @@ namespace OmniPageCSDK.CAPI
         /// <returns>Returns API status code according to RECERR.</returns>
         public static RECERR kRecMakePagesSearchable(Int32 sid, String pFilename, Int32 fromPage, IntPtr ahPage, OmniPageCSDK.ArgTypes.IMAGEINDEX iiImg)
         {
-            IntPtr[] ahpage = new IntPtr[] { ahPage };
-
-            return _kRecMakePagesSearchable(sid, pFilename, fromPage, ahpage, 1, iiImg);
+            return _kRecMakePagesSearchable(sid, pFilename, fromPage, new IntPtr[] { ahPage }, 1, iiImg);
         }
         #endregion Public API
 
 
 
-        #region 3.5/1353. Interface extension-KImgAccess [Region of Interest] 1546
+        #region Interface extension-KImgAccess [Region of Interest]
         /// <summary>
         /// Remove red eye in a red eye area.
         /// </summary>
@@ -1127,9 +1121,8 @@ namespace OmniPageCSDK.CAPI
         {
             Img = new IMG_INFO();
 
-            RECERR rc = _kRecGetImgAreaEx(sid, hPageIn, iiImg, ref pSrcRect,
+            return _kRecGetImgAreaEx(sid, hPageIn, iiImg, ref pSrcRect,
                 ref pDstSize, StretchMode, LineOrder, RGBOrder, strict, Padding, Img, out pBitmap);
-            return rc;
         }
         /// <summary>
         /// Copy the image into a byte array.

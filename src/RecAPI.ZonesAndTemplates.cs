@@ -13,7 +13,7 @@ namespace OmniPageCSDK.CAPI
     {
 
         /// <summary>
-        /// Applies transformation 中文OCR引擎_API 04
+        /// Applies a projective transformation, given by matrix coefficients, to the page image.
         /// </summary>
         /// <param name="sid">Recognition session identifier (transaction)</param>
         /// <param name="hPage">Recognized page handle</param>
@@ -36,7 +36,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 05
+        /// Applies a projective transformation, given by pairs of original and transformed points, to the page image.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -62,7 +62,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 12
+        /// Sets the palette of the page image.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="pPal"></param>
@@ -84,7 +84,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 13
+        /// Removes lines from a region of the page image.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -96,7 +96,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 13
+        /// Removes lines from the whole page image.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -108,7 +108,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 21
+        /// Gets information about an image of a page.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -123,7 +123,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 22
+        /// Gets information about a line on a page.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -137,7 +137,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 23
+        /// Gets information about a frame on a page.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -151,7 +151,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 25
+        /// Detects the filling method of a page.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -163,7 +163,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 28
+        /// Gets information about an OCR zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImage"></param>
@@ -181,7 +181,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 33
+        /// Gets information about a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -198,7 +198,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 34
+        /// Resets a zone to its default values.
         /// </summary>
         /// <param name="zone"></param>
         /// <returns></returns>
@@ -219,7 +219,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 35
+        /// Inserts a zone into the zone list of a page.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -248,7 +248,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 36
+        /// Adds a rectangle to a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -261,7 +261,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 37
+        /// Subtracts a rectangle from a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -274,7 +274,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 39
+        /// Updates the properties of a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -300,7 +300,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 40
+        /// Sets the rectangles that make up the layout of a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -315,7 +315,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 41
+        /// Gets the rectangles that make up the layout of an OCR zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -324,16 +324,16 @@ namespace OmniPageCSDK.CAPI
         /// <returns></returns>
         public static RECERR kRecGetOCRZoneLayout(IntPtr hPage, IMAGEINDEX iiImg, out RECT[] ppRects, int nZone)
         {
-            int nZoneNum = 0;
+            int nRects = 0;
             IntPtr zonelayoutIntPtr;
-            RECERR err = _kRecGetOCRZoneLayout(hPage, iiImg, out zonelayoutIntPtr, out nZoneNum, nZone);
+            RECERR err = _kRecGetOCRZoneLayout(hPage, iiImg, out zonelayoutIntPtr, out nRects, nZone);
 
             // The array length follows the count the engine reports. A count of 0 yields an empty
             // array.
-            ppRects = new RECT[nZoneNum];
-            // Copies nZoneNum RECTs out of engine-owned memory into a managed array. For example,
+            ppRects = new RECT[nRects];
+            // Copies nRects RECTs out of engine-owned memory into a managed array. For example,
             // 3 rectangles of 16 bytes each come to 48 bytes.
-            MoveMemory(ppRects, zonelayoutIntPtr, Marshal.SizeOf(typeof(RECT)) * nZoneNum);
+            MoveMemory(ppRects, zonelayoutIntPtr, Marshal.SizeOf(typeof(RECT)) * nRects);
 
             // The engine allocated the buffer, so it must go back through _kRecFree only after the
             // copy above.
@@ -342,7 +342,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 43
+        /// Updates the properties of an OCR zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -368,7 +368,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 44
+        /// Locates handwriting within a rectangle of a page.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -381,7 +381,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 45
+        /// Creates a page from the handwriting within a rectangle of a page.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -395,7 +395,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 48
+        /// Gets the rectangles that make up the layout of a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -404,13 +404,13 @@ namespace OmniPageCSDK.CAPI
         /// <returns></returns>
         public static RECERR kRecGetZoneLayout(IntPtr hPage, IMAGEINDEX iiImg, out RECT[] ppRects, int nZone)
         {
-            int nZoneNum = 0;
+            int nRects = 0;
             IntPtr zonelayoutIntPtr;
-            RECERR err = _kRecGetZoneLayout(hPage, iiImg, out zonelayoutIntPtr, out nZoneNum, nZone);
+            RECERR err = _kRecGetZoneLayout(hPage, iiImg, out zonelayoutIntPtr, out nRects, nZone);
 
-            ppRects = new RECT[nZoneNum];
-            // Copies nZoneNum RECTs out of the engine buffer before it is freed below.
-            MoveMemory(ppRects, zonelayoutIntPtr, Marshal.SizeOf(typeof(RECT)) * nZoneNum);
+            ppRects = new RECT[nRects];
+            // Copies nRects RECTs out of the engine buffer before it is freed below.
+            MoveMemory(ppRects, zonelayoutIntPtr, Marshal.SizeOf(typeof(RECT)) * nRects);
 
             // The buffer belongs to the engine and is returned with _kRecFree once copied.
             _kRecFree(zonelayoutIntPtr);
@@ -418,7 +418,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 49
+        /// Gets the outline points of a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -441,7 +441,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 50
+        /// Gets the outline points of an OCR zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -462,7 +462,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 51
+        /// Gets the form field name of a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -482,7 +482,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 52
+        /// Gets the name of a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -499,7 +499,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 53
+        /// Gets the form field name of an OCR zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -519,7 +519,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 54
+        /// Gets the name of an OCR zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -538,7 +538,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 58
+        /// Updates the rectangle of an anchor zone.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -552,7 +552,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 59
+        /// Gets the text of an anchor zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -570,7 +570,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 60
+        /// Gets the regular expression of an anchor zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -588,7 +588,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 61
+        /// Gets the drift of an anchor zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
@@ -601,7 +601,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 62
+        /// Sets the bar code types enabled for a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -617,7 +617,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 63
+        /// Gets the bar code types enabled for a zone.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -635,7 +635,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 64
+        /// Gets the bar code types enabled for an OCR zone.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -723,7 +723,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 65
+        /// Gets the value of a template attribute of a page.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="key"></param>
@@ -740,7 +740,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 66
+        /// Gets the template attribute that follows a given key.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="prevkey"></param>
@@ -761,7 +761,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 67
+        /// Gets the value of a zone attribute.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -779,7 +779,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 68
+        /// Gets the value of an OCR zone attribute.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -797,7 +797,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 69
+        /// Gets the zone attribute that follows a given key.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -818,7 +818,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 70
+        /// Gets the OCR zone attribute that follows a given key.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="nZone"></param>
@@ -839,7 +839,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 71
+        /// Gets the recognized text of an OCR zone.
         /// </summary>
         /// <param name="sid"></param>
         /// <param name="hPage"></param>
@@ -870,17 +870,17 @@ namespace OmniPageCSDK.CAPI
         public static RECERR kRecLoadFormTemplateLibrary(int sid, string pTmplLib, bool bLoadSTS, out IntPtr[] pphFormTmplArray)
         {
             IntPtr tmplIntPtr;
-            RECERR err = _kRecLoadFormTemplateLibraryW(sid, pTmplLib, bLoadSTS, out tmplIntPtr, out var formTemplateSize);
+            RECERR err = _kRecLoadFormTemplateLibraryW(sid, pTmplLib, bLoadSTS, out tmplIntPtr, out var nFormTmpl);
             // On failure the out array is null, and no engine buffer is read or freed.
             if (err != RECERR.REC_OK) { pphFormTmplArray = null; return err; }
 
             // The engine returns a native array of handles. Each one is read at pointer-size
             // steps, so the stride follows the process bitness: 8 bytes for 64-bit, where the
             // third handle sits at offset 16.
-            pphFormTmplArray = new IntPtr[formTemplateSize];
-            var lenght = Marshal.SizeOf(typeof(IntPtr));
-            for (var i = 0; i < formTemplateSize; i++)
-                pphFormTmplArray[i] = Marshal.ReadIntPtr(tmplIntPtr, i * lenght);
+            pphFormTmplArray = new IntPtr[nFormTmpl];
+            var handleSize = Marshal.SizeOf(typeof(IntPtr));
+            for (var i = 0; i < nFormTmpl; i++)
+                pphFormTmplArray[i] = Marshal.ReadIntPtr(tmplIntPtr, i * handleSize);
             // Only the outer handle array is freed here. The template handles themselves stay live
             // until kRecFreeFormTemplateArray.
             _kRecFree(tmplIntPtr);
@@ -888,7 +888,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 88
+        /// Frees an array of form template handles.
         /// </summary>
         /// <param name="hFormTmplArray"></param>
         /// <returns></returns>
@@ -900,7 +900,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 89
+        /// Gets the full name, form path and page of a form template.
         /// </summary>
         /// <param name="hFormTmpl"></param>
         /// <param name="FullName"></param>
@@ -922,7 +922,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 90
+        /// Gets the form template name of a page.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="ppFormFieldName"></param>
@@ -940,7 +940,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 92
+        /// Finds the form templates that match a page.
         /// </summary>
         /// <param name="sid">识别进程id, 由引擎初始化生成的值</param>
         /// <param name="hPage">OCR新映像数据句柄 pImage.createOCRPage() ,由kRecLoadPage，kArLoadPage etc加载获得的图像句柄.页面图像句柄(页面待搜寻的匹配模板)</param>
@@ -965,7 +965,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 92
+        /// Finds the form templates that match a page, within a form path and page range.
         /// </summary>
         /// <param name="sid">识别进程id, 由引擎初始化生成的值</param>
         /// <param name="hPage">OCR新映像数据句柄 pImage.createOCRPage() ,由kRecLoadPage，kArLoadPage etc加载获得的图像句柄.页面图像句柄(页面待搜寻的匹配模板)</param>
@@ -992,7 +992,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 93
+        /// Gets the information text of a form template match result.
         /// </summary>
         /// <param name="hFormTmplCollection"></param>
         /// <param name="pInfo"></param>
@@ -1010,7 +1010,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 94
+        /// Gets the full name, form path, page and page count of a matching form.
         /// </summary>
         /// <param name="MatchId"></param>
         /// <param name="FullName"></param>
@@ -1032,7 +1032,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 94
+        /// Gets the full name, form path and page of a matching form.
         /// </summary>
         /// <param name="MatchId"></param>
         /// <param name="FullName"></param>
@@ -1054,7 +1054,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 94
+        /// Gets the full name of a matching form.
         /// </summary>
         /// <param name="MatchId"></param>
         /// <param name="FullName"></param>
@@ -1072,7 +1072,7 @@ namespace OmniPageCSDK.CAPI
         }
 
         /// <summary>
-        /// 中文OCR引擎_API 95
+        /// Sets information about the comb cells of a zone.
         /// </summary>
         /// <param name="hPage"></param>
         /// <param name="iiImg"></param>
