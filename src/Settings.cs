@@ -277,11 +277,11 @@ namespace OmniPageCSDK.CAPI
 		/// Wraps collection 0 through the private parameterless constructor. The static constructor
 		/// creates it once, and all users of Base and of the static UILanguage property share it.
 		/// </summary>
-		private static Settings baseSID;
+		private static Settings baseSettings;
 		/// <summary>
 		/// The shared DefaultValues instance returned by Default. It is built once, alongside Base.
 		/// </summary>
-		private static DefaultValues valueArray;
+		private static DefaultValues defaultValues;
 		/// <summary>
 		/// Runs before the first access to any static member, so Base and Default are never null
 		/// when read.
@@ -289,8 +289,8 @@ namespace OmniPageCSDK.CAPI
 		[SecuritySafeCritical]
 		static Settings()
 		{
-			baseSID = new Settings();
-			valueArray = new DefaultValues();
+			baseSettings = new Settings();
+			defaultValues = new DefaultValues();
 		}
 
 		/// <summary>
@@ -302,7 +302,7 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			get
 			{
-				return baseSID;
+				return baseSettings;
 			}
 		}
 
@@ -311,7 +311,7 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			get
 			{
-				return valueArray;
+				return defaultValues;
 			}
 		}
 
@@ -1422,8 +1422,7 @@ namespace OmniPageCSDK.CAPI
 		[SecuritySafeCritical]
 		public static Setting GetSetting(IntPtr settingHandle)
 		{
-			ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-			return new Setting(settingHandle, type);
+			return new Setting(settingHandle, GetSettingType(settingHandle));
 		}
 
 		[SecuritySafeCritical]
@@ -1431,8 +1430,7 @@ namespace OmniPageCSDK.CAPI
 		{
 			// Strict resolution: an unknown name throws before any type query.
 			IntPtr settingHandle = GetStrictSettingHandle(settingName);
-			ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-			return new Setting(settingHandle, type);
+			return new Setting(settingHandle, GetSettingType(settingHandle));
 		}
 		#endregion Setting
 
@@ -1748,15 +1746,14 @@ namespace OmniPageCSDK.CAPI
 		}
 
 		/// <summary>
-		/// Passes a typed null for the element list. The cast fixes which kRecSettingCreateInt
-		/// overload a null argument binds to.
+		/// Passes null for the element list.
 		/// </summary>
 		[SecuritySafeCritical]
 		public static Setting CreateInteger(Setting root, string settingName, ArgTypes.STSFLAGS flags, int defaultValue)
 		{
 			IntPtr handle;
 			ArgTypes.RECERR ret = RecAPI.kRecSettingCreateInt
-				(out handle, ArgTypes.STSTYPES.STS_INT, root.Handle, settingName, flags, defaultValue, (ArgTypes.SEnumTypeElement[])null);
+				(out handle, ArgTypes.STSTYPES.STS_INT, root.Handle, settingName, flags, defaultValue, null);
 			if (ret != ArgTypes.RECERR.OK)
 			{
 				throw new SettingException(ret);
@@ -1769,7 +1766,7 @@ namespace OmniPageCSDK.CAPI
 		{
 			IntPtr handle;
 			ArgTypes.RECERR ret = RecAPI.kRecSettingCreateInt
-				(out handle, ArgTypes.STSTYPES.STS_INT, IntPtr.Zero, settingName, flags, defaultValue, (ArgTypes.SEnumTypeElement[])null);
+				(out handle, ArgTypes.STSTYPES.STS_INT, IntPtr.Zero, settingName, flags, defaultValue, null);
 			if (ret != ArgTypes.RECERR.OK)
 			{
 				throw new SettingException(ret);
@@ -1785,7 +1782,7 @@ namespace OmniPageCSDK.CAPI
 		{
 			IntPtr handle;
 			ArgTypes.RECERR ret = RecAPI.kRecSettingCreateInt
-				(out handle, ArgTypes.STSTYPES.STS_BOOL, root.Handle, settingName, flags, defaultValue?1:0, (ArgTypes.SEnumTypeElement[])null);
+				(out handle, ArgTypes.STSTYPES.STS_BOOL, root.Handle, settingName, flags, defaultValue?1:0, null);
 			if (ret != ArgTypes.RECERR.OK)
 			{
 				throw new SettingException(ret);
@@ -1798,7 +1795,7 @@ namespace OmniPageCSDK.CAPI
 		{
 			IntPtr handle;
 			ArgTypes.RECERR ret = RecAPI.kRecSettingCreateInt
-				(out handle, ArgTypes.STSTYPES.STS_BOOL, IntPtr.Zero, settingName, flags, defaultValue?1:0, (ArgTypes.SEnumTypeElement[])null);
+				(out handle, ArgTypes.STSTYPES.STS_BOOL, IntPtr.Zero, settingName, flags, defaultValue?1:0, null);
 			if (ret != ArgTypes.RECERR.OK)
 			{
 				throw new SettingException(ret);
@@ -3659,14 +3656,12 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			get
 			{
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				return GetValue(settingHandle, type);
+				return GetValue(settingHandle, GetSettingType(settingHandle));
 			}
 			[SecuritySafeCritical]
 			set
 			{
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				SetValue(settingHandle, type, value);
+				SetValue(settingHandle, GetSettingType(settingHandle), value);
 			}
 		}
 
@@ -3680,15 +3675,13 @@ namespace OmniPageCSDK.CAPI
 			get
 			{
 				IntPtr settingHandle = GetStrictSettingHandle(settingName);
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				return GetValue(settingHandle, type);
+				return GetValue(settingHandle, GetSettingType(settingHandle));
 			}
 			[SecuritySafeCritical]
 			set
 			{
 				IntPtr settingHandle = GetStrictSettingHandle(settingName);
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				SetValue(settingHandle, type, value);
+				SetValue(settingHandle, GetSettingType(settingHandle), value);
 			}
 		}
 
@@ -3719,14 +3712,12 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			get
 			{
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				return GetArrayElementValue(type, settingHandle, index);
+				return GetArrayElementValue(GetSettingType(settingHandle), settingHandle, index);
 			}
 			[SecuritySafeCritical]
 			set
 			{
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				SetArrayElementValue(type, settingHandle, value, index);
+				SetArrayElementValue(GetSettingType(settingHandle), settingHandle, value, index);
 			}
 		}
 
@@ -3739,15 +3730,13 @@ namespace OmniPageCSDK.CAPI
 			get
 			{
 				IntPtr settingHandle = GetStrictSettingHandle(settingName);
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				return GetArrayElementValue(type, settingHandle, index);
+				return GetArrayElementValue(GetSettingType(settingHandle), settingHandle, index);
 			}
 			[SecuritySafeCritical]
 			set
 			{
 				IntPtr settingHandle = GetStrictSettingHandle(settingName);
-				ArgTypes.STSTYPES type = GetSettingType(settingHandle);
-				SetArrayElementValue(type, settingHandle, value, index);
+				SetArrayElementValue(GetSettingType(settingHandle), settingHandle, value, index);
 			}
 		}
 
@@ -3995,7 +3984,7 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			set
 			{
-				SetInteger(handles[(int)Handles.Brightness], (int)value);
+				SetInteger(handles[(int)Handles.Brightness], value);
 			}
 		}
 
@@ -4009,7 +3998,7 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			set
 			{
-				SetInteger(handles[(int)Handles.Threshold], (int)value);
+				SetInteger(handles[(int)Handles.Threshold], value);
 			}
 		}
 
@@ -4051,7 +4040,7 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			set
 			{
-				SetInteger(handles[(int)Handles.Slope], (int)value);
+				SetInteger(handles[(int)Handles.Slope], value);
 			}
 		}
 
@@ -4440,7 +4429,7 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			set
 			{
-				SetInteger(handles[(int)Handles.JPGQuality], (int)value);
+				SetInteger(handles[(int)Handles.JPGQuality], value);
 			}
 		}
 
@@ -4528,7 +4517,7 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			set
 			{
-				SetInteger(handles[(int)Handles.OCRThreadCount], (int)value);
+				SetInteger(handles[(int)Handles.OCRThreadCount], value);
 			}
 		}
 
@@ -4615,15 +4604,15 @@ namespace OmniPageCSDK.CAPI
 		[SecuritySafeCritical]
 		private void SetLanguagesInternal(IEnumerable<ArgTypes.LANGUAGES> langs)
 		{
-			bool[] bars = new bool[127];
+			bool[] langFlags = new bool[(int)ArgTypes.LANGUAGES.CURRENT_LANGUAGE];
 			if (langs != null)
 			{
-				foreach (ArgTypes.LANGUAGES bar in langs)
+				foreach (ArgTypes.LANGUAGES lang in langs)
 				{
-					bars[(int)bar] = true;
+					langFlags[(int)lang] = true;
 				}
 			}
-			Languages = bars;
+			Languages = langFlags;
 		}
 
 		[SecuritySafeCritical]
@@ -4891,13 +4880,13 @@ namespace OmniPageCSDK.CAPI
 			[SecuritySafeCritical]
 			get
 			{
-				ArgTypes.LANGUAGES[] retLall;
-				ArgTypes.RECERR ret = RecAPI.kRecGetAllSpellLanguages(out retLall);
+				ArgTypes.LANGUAGES[] spellLanguages;
+				ArgTypes.RECERR ret = RecAPI.kRecGetAllSpellLanguages(out spellLanguages);
 				if (ret != ArgTypes.RECERR.OK)
 				{
 					throw new SettingException(ret);
 				}
-				return retLall;
+				return spellLanguages;
 			}
 		}
 
