@@ -1451,7 +1451,7 @@ namespace OmniPageCSDK.CAPI
         /// <summary>
         /// Slot of the PDFRecognitionMode setting, "Kernel.OcrMgr.PDF.RecognitionMode".
         /// </summary>
-        IMF_PDFRECMODE = (int)Settings.Handles.PDFRecognitonMode,
+        IMF_PDFRECMODE = (int)Settings.Handles.PDFRecognitionMode,
         /// <summary>
         /// Slot of the PDFProcessingMode setting, "Kernel.OcrMgr.PDF.ProcessingMode".
         /// </summary>
@@ -2003,7 +2003,7 @@ namespace OmniPageCSDK.ArgTypes
     public class OUTPUTCONVERTERINFO
     {
         /// <summary>
-        /// Fixed 64-character inline string, matching DICTDESCLEN.
+        /// Fixed 64-character inline string.
         /// </summary>
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
         public string description;

@@ -48,8 +48,7 @@ namespace OmniPageCSDK.CAPI
         /// <summary>
         /// Reads the engine's factory default for a setting, choosing the typed getter from the
         /// setting's declared type. Enum settings are stored as integers and come back as int, and
-        /// STS_SET comes back as a bool array. Any other type, including a mismatch between the
-        /// type and the handle, throws SettingTypeException.
+        /// STS_SET comes back as a bool array. Any other type throws SettingTypeException.
         /// </summary>
         internal static object GetDefaultValue(IntPtr settingHandle, STSTYPES settingType)
         {
@@ -133,8 +132,7 @@ namespace OmniPageCSDK.CAPI
             get
             {
                 IntPtr handle = Settings.GetStrictSettingHandle(settingName);
-                STSTYPES type = Settings.GetSettingType(handle);
-                return GetDefaultValue(handle, type);
+                return GetDefaultValue(handle, Settings.GetSettingType(handle));
             }
         }
 
@@ -147,8 +145,7 @@ namespace OmniPageCSDK.CAPI
             get
             {
                 IntPtr handle = Settings.GetStrictSettingHandle(settingName);
-                STSTYPES type = Settings.GetSettingType(handle);
-                return GetDefaultArrayValue(handle, type, index);
+                return GetDefaultArrayValue(handle, Settings.GetSettingType(handle), index);
             }
         }
 
@@ -159,8 +156,7 @@ namespace OmniPageCSDK.CAPI
         {
             get
             {
-                STSTYPES type = Settings.GetSettingType(settingHandle);
-                return GetDefaultValue(settingHandle, type);
+                return GetDefaultValue(settingHandle, Settings.GetSettingType(settingHandle));
             }
         }
 
@@ -168,8 +164,7 @@ namespace OmniPageCSDK.CAPI
         {
             get
             {
-                STSTYPES type = Settings.GetSettingType(settingHandle);
-                return GetDefaultArrayValue(settingHandle, type, index);
+                return GetDefaultArrayValue(settingHandle, Settings.GetSettingType(settingHandle), index);
             }
         }
 
@@ -201,15 +196,11 @@ namespace OmniPageCSDK.CAPI
             }
         }
 
-        /// <summary>
-        /// Goes through UInt32 before the enum cast, so the enum's underlying type decides how the
-        /// bits are read.
-        /// </summary>
         public PAGEDESCRIPTION PageDescription
         {
             get
             {
-                return (PAGEDESCRIPTION)(UInt32)Settings.GetIntegerDefault(Settings.handles[(int)index.IRV_PAGEDESCRIPTION]);
+                return (PAGEDESCRIPTION)Settings.GetIntegerDefault(Settings.handles[(int)index.IRV_PAGEDESCRIPTION]);
             }
         }
 
@@ -245,8 +236,7 @@ namespace OmniPageCSDK.CAPI
         {
             get
             {
-                // Size is written field by field on the local copy, which works only because res
-                // is a local variable and not a property return.
+                // Size is a field, not a property, so its members can be set in place.
                 IMG_INFO res = new IMG_INFO();
                 res.BitsPerPixel = (UInt16)Settings.GetIntegerDefault(Settings.handles[(int)index.IDR_IMAGE_BITPERPIXEL]);
                 res.Size.cx = Settings.GetIntegerDefault(Settings.handles[(int)index.IDR_IMAGE_WIDTH]);

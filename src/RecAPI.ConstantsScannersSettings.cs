@@ -351,7 +351,7 @@ namespace OmniPageCSDK.CAPI
             // orientations ask for 8.
             UIntPtr size = (UIntPtr)Math.Min(PaperSizes.Length, Orientations.Length);
 
-            return kRecGetScannerSizesSupported_(sid, ref size, PaperSizes, Orientations, PaperSource);
+            return _kRecGetScannerSizesSupported(sid, ref size, PaperSizes, Orientations, PaperSource);
         }
 
         public static RECERR kRecGetScannerSizesSupported(int sid, ref UIntPtr size, RSDPP[] PaperSizes, RSDPO[] Orientations, RSDPS PaperSource)
@@ -361,7 +361,7 @@ namespace OmniPageCSDK.CAPI
             if ((int)size > Math.Min(PaperSizes.Length, Orientations.Length))
                 throw new ArgumentOutOfRangeException("size");
 
-            return kRecGetScannerSizesSupported_(sid, ref size, PaperSizes, Orientations, PaperSource);
+            return _kRecGetScannerSizesSupported(sid, ref size, PaperSizes, Orientations, PaperSource);
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace OmniPageCSDK.CAPI
         public static RECERR kRecGetScannerSizesSupported(int sid, out RSDPP[] PaperSizes, out RSDPO[] Orientations, RSDPS PaperSource)
         {
             UIntPtr size = UIntPtr.Zero;
-            RECERR rc = kRecGetScannerSizesSupported_(sid, ref size, null, null, PaperSource);
+            RECERR rc = _kRecGetScannerSizesSupported(sid, ref size, null, null, PaperSource);
             // On failure of the count query both outputs are null.
             if (rc != RECERR.DONE_OK)
             {
@@ -382,7 +382,7 @@ namespace OmniPageCSDK.CAPI
 
             PaperSizes = new RSDPP[(int)size];
             Orientations = new RSDPO[(int)size];
-            return kRecGetScannerSizesSupported_(sid, ref size, PaperSizes, Orientations, PaperSource);
+            return _kRecGetScannerSizesSupported(sid, ref size, PaperSizes, Orientations, PaperSource);
         }
 
         public static RECERR kRecSetScanPaperSize(int sid, SIZE pPaperSize)

@@ -1401,7 +1401,7 @@ namespace OmniPageCSDK.CAPI
 
         [DllImport(RECAPIDLL, EntryPoint = "kRecGetScannerSizesSupported", CallingConvention = CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]
-        private extern static RECERR kRecGetScannerSizesSupported_(int sid, ref UIntPtr size, [Out] RSDPP[] PaperSizes, [Out] RSDPO[] Orientations, RSDPS PaperSource);
+        private extern static RECERR _kRecGetScannerSizesSupported(int sid, ref UIntPtr size, [Out] RSDPP[] PaperSizes, [Out] RSDPO[] Orientations, RSDPS PaperSource);
 
         [DllImport(RECAPIDLL, EntryPoint = "kRecSetScanPaperSize", CallingConvention = CallingConvention.StdCall)]
         [SuppressUnmanagedCodeSecurity]

@@ -125,7 +125,7 @@ namespace OmniPageCSDK.CAPI
 			/// <summary>
 			/// Spelled as it stands. The PDFRecognitionMode property indexes with this member.
 			/// </summary>
-			PDFRecognitonMode,
+			PDFRecognitionMode,
 			PDFProcessingMode,
 			ImfPDFEncryption,
 			DTxtPDFBWQuality,
@@ -6051,21 +6051,18 @@ namespace OmniPageCSDK.CAPI
 			}
 		}
 
-		/// <summary>
-		/// The public name differs in spelling from the PDFRecognitonMode member it indexes.
-		/// </summary>
 		public ArgTypes.PDF_REC_MODE PDFRecognitionMode
 		{
 			[SecuritySafeCritical]
 			get
 			{
-				return (ArgTypes.PDF_REC_MODE)GetInteger(handles[(int)Handles.PDFRecognitonMode]);
+				return (ArgTypes.PDF_REC_MODE)GetInteger(handles[(int)Handles.PDFRecognitionMode]);
 			}
 
 			[SecuritySafeCritical]
 			set
 			{
-				SetInteger(handles[(int)Handles.PDFRecognitonMode], (int)value);
+				SetInteger(handles[(int)Handles.PDFRecognitionMode], (int)value);
 			}
 		}
 
