@@ -959,7 +959,9 @@ RECAPI RECERR_T kRecPutImgArea(int32_t sid, const IMG_INFO* pImg, const uint8_t*
 
 RECAPI RECERR_T kRecSetImgFormat(int32_t sid, int32_t LineOrder, int32_t Padding, int32_t RGBOrder)
 {
-    if (LineOrder < 0 || LineOrder > 1 || Padding < 0 || Padding > 2 || RGBOrder < 0 || RGBOrder > 2)
+    if (LineOrder < IMG_LINEORDER::TOP_DOWN || LineOrder > IMG_LINEORDER::BOTTOM_UP
+        || Padding < IMG_PADDING::PAD_BYTEBOUNDARY || Padding > IMG_PADDING::PAD_DWORDBOUNDARY
+        || RGBOrder < IMG_RGBORDER::COLOR_RGB || RGBOrder > IMG_RGBORDER::COLOR_BGRA)
         return setErr(RECERR::API_PARAMETER_ERR, "unknown line order, padding or RGB order");
     if (!stsSetInt(sid, "Kernel.Img.LineOrder", LineOrder) || !stsSetInt(sid, "Kernel.Img.Padding", Padding) ||
         !stsSetInt(sid, "Kernel.Img.RGBOrder", RGBOrder))
@@ -1130,7 +1132,8 @@ RECAPI RECERR_T kRecTransformImgByPoints(int32_t sid, void* hPage, const SIZE* n
 RECAPI RECERR_T kRecTransformCoordinates(void* hPage, int32_t iiDst, int32_t iiSrc, int32_t nPoints, POINT* pPoint)
 {
     std::lock_guard<std::mutex> g(imgLock);
-    if (!isPage(hPage) || iiDst < 0 || iiDst > 2 || iiSrc < 0 || iiSrc > 2 || (nPoints > 0 && !pPoint))
+    if (!isPage(hPage) || iiDst < IMAGEINDEX::II_ORIGINAL || iiDst > IMAGEINDEX::II_BW
+        || iiSrc < IMAGEINDEX::II_ORIGINAL || iiSrc > IMAGEINDEX::II_BW || (nPoints > 0 && !pPoint))
         return setErr(RECERR::API_PARAMETER_ERR, "bad page, image index or points");
     Page* p = (Page*)hPage;
     double m[9];
@@ -1341,7 +1344,7 @@ namespace
 RECAPI RECERR_T kRecGetLineInfo(void* hPage, int32_t iiImg, RLINE* pLine, int32_t nLine)
 {
     std::lock_guard<std::mutex> g(imgLock);
-    if (!isPage(hPage) || iiImg < 0 || iiImg > 2 || !pLine)
+    if (!isPage(hPage) || iiImg < IMAGEINDEX::II_ORIGINAL || iiImg > IMAGEINDEX::II_BW || !pLine)
         return setErr(RECERR::API_PARAMETER_ERR, "bad page or image index");
     Page* p = (Page*)hPage;
     if (nLine < 0 || nLine >= (int32_t)p->lines.size())
@@ -1355,7 +1358,7 @@ RECAPI RECERR_T kRecGetLineInfo(void* hPage, int32_t iiImg, RLINE* pLine, int32_
 RECAPI RECERR_T kRecGetFrameInfo(void* hPage, int32_t iiImg, CELL_INFO* pFrame, int32_t nFrame)
 {
     std::lock_guard<std::mutex> g(imgLock);
-    if (!isPage(hPage) || iiImg < 0 || iiImg > 2 || !pFrame)
+    if (!isPage(hPage) || iiImg < IMAGEINDEX::II_ORIGINAL || iiImg > IMAGEINDEX::II_BW || !pFrame)
         return setErr(RECERR::API_PARAMETER_ERR, "bad page or image index");
     Page* p = (Page*)hPage;
     if (nFrame < 0 || nFrame >= (int32_t)p->frames.size())

@@ -433,7 +433,8 @@ bool stsSetIntArray(int32_t sid, const char* name, const std::vector<int32_t>& v
 void stsStart();
 void stsStop();
 
-// Entry points the stand-in's parts call one another through (engine.cpp, settings.cpp).
+// Entry points the stand-in's parts call one another through (engine.cpp, settings.cpp, common.cpp,
+// recog.cpp).
 RECAPI RECERR_T kRecInit(const char* companyName, const char* productName);
 RECAPI RECERR_T kRecQuit();
 RECAPI RECERR_T kRecGetStringSettingW(int32_t sid, const char16_t* setting, char16_t** pValue);

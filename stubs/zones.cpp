@@ -849,7 +849,8 @@ RECAPI RECERR_T kRecSetZoneRefAnchors(void* hPage, int32_t nZone, int32_t mode, 
     Zone* z = zoneAt(hPage, nZone, false, rc);
     if (!z)
         return rc;
-    if (mode != 0 && mode != 1 && mode != 2 && mode != 4)
+    if (mode != REF_ANCHOR_MODE::REF_ANCHOR_0 && mode != REF_ANCHOR_MODE::REF_ANCHOR_1
+        && mode != REF_ANCHOR_MODE::REF_ANCHOR_2 && mode != REF_ANCHOR_MODE::REF_ANCHOR_4)
         return setErr(RECERR::API_PARAMETER_ERR, "not a reference anchor mode");
     if (mode > 0 && !refAnchors)
         return setErr(RECERR::API_PARAMETER_ERR, "no reference anchors");

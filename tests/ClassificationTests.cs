@@ -39,7 +39,7 @@ namespace CAPI.Tests
         }
 
         /// <summary>
-        /// The letters of text, one a pixel column apart, each word's first letter marked.
+        /// The letters of text, 8 pixels wide and 10 apart, each word's first letter marked.
         /// </summary>
         internal static LETTER[] Letters(string text)
         {

@@ -5,7 +5,7 @@ using Xunit;
 namespace CAPI.Tests
 {
     /// <summary>
-    /// The jobs of the library that run without the engine: LETTERINFO fields, error codes,
+    /// The parts of the library that run without the engine: LETTERINFO fields, error codes,
     /// alternatives, colours and zone reset.
     /// </summary>
     public class HelperTests

@@ -234,7 +234,7 @@ namespace CAPI.Tests
             Assert.Equal(RECERR.API_PARAMETER_ERR, RecAPI.kRecTransformImgByPoints(Sid(), page, line, line));
         }
 
-#pragma warning disable CS0618 // kRecStartReadImg is obsolete for callers, still a job here.
+#pragma warning disable CS0618 // kRecStartReadImg is obsolete for callers, still tested here.
         [Fact]
         public void DirectAccess_GivesThePagesBufferAndSizes()
         {

@@ -47,7 +47,7 @@ namespace CAPI.Tests
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecInsertZone(page, IMAGEINDEX.II_CURRENT, zone, n));
         }
 
-        static IntPtr[] LoadLibrary(string text)
+        static IntPtr[] LoadTemplateLibrary(string text)
         {
             string path = Path.Combine(Path.GetTempPath(), "zones-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(path, text);
@@ -65,7 +65,7 @@ namespace CAPI.Tests
         // Puts the nearest template of the library on the page.
         static void ApplyTemplate(IntPtr page, string library)
         {
-            IntPtr[] templates = LoadLibrary(library);
+            IntPtr[] templates = LoadTemplateLibrary(library);
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecFindFormTemplate(sid, page, templates, out _, out _, out _, out _));
         }
 
@@ -160,7 +160,7 @@ namespace CAPI.Tests
         {
             Engine.Start();
             IntPtr page = NewPage(210, 100);
-            IntPtr[] templates = LoadLibrary(Forms);
+            IntPtr[] templates = LoadTemplateLibrary(Forms);
             Assert.Equal(3, templates.Length);
             Assert.Equal(RECERR.REC_OK, RecAPI.kRecGetFormTemplateInfo(templates[1], out string name, out string path, out int formPage));
             Assert.Equal(("Invoice page 2", "forms/invoice.tif", 1), (name, path, formPage));
